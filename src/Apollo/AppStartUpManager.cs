@@ -1,16 +1,6 @@
 using Dataset.CommonLib;
 using Dataset.CommonLib.Data;
 using Dataset.CommonLib.Data.Firebird;
-using Dataset.CommonLib.Data.Firebird.Direct;
-using Dataset.CommonLib.DocLib;
-using Dataset.CommonLib.AziendaLib;
-using Dataset.CommonLib.MovimentiLib;
-using Dataset.CommonLib.ArticoliLib;
-using Dataset.CommonLib.PrintingLib;
-using Dataset.CommonLib.Utils.FrmLib;
-using Dataset.CommonLib.Utils.FrmLib.Controls;
-using Apollo.Data.Localization;
-using Apollo.Data.ProxyLib;
 
 
 

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using Dataset.CommonLib.DocLib;
 using Dataset.CommonLib;
-using Dataset.CommonLib.Data.Firebird.Direct;
 using Dataset.CommonLib.Data.Firebird;
-using Dataset.CommonLib.ArticoliLib;
 
 namespace Apollo
 {

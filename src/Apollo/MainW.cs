@@ -35,6 +35,8 @@ namespace Apollo
       else
         this.imgWallpaper.Image = cl_Graphics.LoadBitmapFromResource("Images.ApolloComSplash.gif");
 
+      // A GIF may decode to an indexed bitmap, which Graphics.FromImage refuses: draw on a copy.
+      this.imgWallpaper.Image = new Bitmap(this.imgWallpaper.Image);
       // The version text is drawn into the bitmap itself, so StretchImage scales it with the
       // picture. The point (52, 130) is in bitmap pixels, not control pixels. When the database is
       // not available, "OffLine" is added in red.

@@ -595,7 +595,6 @@ namespace Apollo
                                     cl_Utils.ToDouble(dbArticoli.Rows[i1]["QUANTITA"]);
                                 // Box entries from the merged row are carried over into the
                                 // surviving row, so a grouped row keeps every box it covers.
-                                // CONFEZIONI is not copied into the new entry.
                                 DataTable DA1 = (DataTable)dbArticoli.Rows[i1]["DB_SCATOLE"];
                                 DataTable DA2 = (DataTable)dbArticoli.Rows[i2]["DB_SCATOLE"];
                                 foreach(DataRow RR in DA1.Rows)
@@ -603,6 +602,7 @@ namespace Apollo
                                     DataRow RR1 = DA2.NewRow();
                                     RR1["BARCODE"] = cl_Utils.ToString(RR["BARCODE"]);
                                     RR1["QUANTITA"] = cl_Utils.ToDouble(RR["QUANTITA"]);
+                                    RR1["CONFEZIONI"] = cl_Utils.ToInt(RR["CONFEZIONI"]);
                                     RR1["SCARICA_SCATOLA"] = cl_Utils.ToString(RR["SCARICA_SCATOLA"]);
                                     DA2.Rows.Add(RR1);
                                 }

@@ -1,7 +1,6 @@
 using System;
 using FirebirdSql.Data.FirebirdClient;
 using Dataset.CommonLib;
-using Dataset.CommonLib.Tcl_Variants;
 using Dataset.CommonLib.Data.Firebird;
 using Dataset.CommonLib.Data;
 

@@ -3,17 +3,10 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using Dataset.CommonLib;
-using Dataset.CommonLib.Windows;
-using Dataset.DataLib;
 using Dataset.CommonLib.Data;
-using Dataset.CommonLib.Data.Dataset;
 using Dataset.CommonLib.Data.Firebird;
-using Dataset.CommonLib.Mobile.Components;
-using Dataset.CommonLib.Mobile.Forms;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms.VisualStyles;
-using Dataset.CommonLib.Controls.WindowManager;
-using Dataset.DataLib.BarCode;
 using FirebirdSql.Data.FirebirdClient;
 using System;
 

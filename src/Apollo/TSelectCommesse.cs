@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Dataset.CommonLib.Utils.FrmLib; 
 using Dataset.CommonLib.Data.Firebird;
 using Dataset.CommonLib;
 using System.Windows.Forms;

@@ -45,7 +45,7 @@ namespace Dataset.CommonLib
         }
         public static string ApplicationPath
         {
-            get { return System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase); }
+            get { return System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath); }
         }
         public static string ApplicationName
         {
