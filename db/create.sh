@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts the local Firebird server when nothing listens on localhost:3050, then creates the
 # Apollo demo database afresh: the login user of Apollo_Sample.Cfg, the schema and the demo data.
+# With --keep an existing database is left as it is.
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 DB=/var/lib/firebird/3.0/data/apollo.fdb
@@ -16,6 +17,7 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/3050) 2>/dev/null; then
   done
 fi
 
+[ "${1:-}" = "--keep" ] && [ -f "$DB" ] && exit 0
 rm -f "$DB"
 # The login user is made through a scratch database, then owns the demo database it creates.
 isql-fb -q -user SYSDBA -password "$ISC_PASSWORD" <<SQL

@@ -873,9 +873,26 @@ namespace Dataset.CommonLib
       return r;
     }
 
+    // La nuova password viene chiesta con il dialogo di login; annullato o vuoto il cambio non riesce
     public bool ChangePassword()
     {
-      throw new Exception("Change Password not implemented");
+      bool r = false;
+      Tcl_UserItem nu = CurrentUser();
+      if (nu.CanChangePassword)
+      {
+        using (Tcl_UserLogin dlg = new Tcl_UserLogin())
+        {
+          dlg.Text = "Security : Cambio Password";
+          dlg.UserName = nu.UserName;
+          if ((dlg.ShowDialog() == DialogResult.OK) && !string.IsNullOrEmpty(dlg.Password))
+          {
+            nu.Password = dlg.Password;
+            nu.MustChangePassword = false;
+            r = SecurityWriter.UpdateUser(nu, Tcl_WriterEdOperation.ewoUpdate);
+          }
+        }
+      }
+      return r;
     }
   }
 

@@ -391,12 +391,42 @@ public class Tcl_IBUtilsDM: Tcl_DBUtilsDM
 		Tcl_ConfigFile.Operation Op;
 		Op = Tcl_ConfigFile.Operation.Load;
 		if (Operation == Tcl_WriterOperation.woSave) Op = Tcl_ConfigFile.Operation.Save;
-		// Cleared first so a missing key loads as empty; on save this also blanks the value before
-		// it is written.
-		Provider.LastUserName = "";
+		// Cleared first on load so a missing key loads as empty.
+		if (Operation == Tcl_WriterOperation.woLoad) Provider.LastUserName = "";
 		CfgFile.SettingsString("LastUserName", Op, ref Provider.LastUserName);
 		if (Operation == Tcl_WriterOperation.woSave) CfgFile.SaveConfig();
 		return true;
+	}
+	// --------------------------------------------------------------
+	public override bool UpdateUser(Tcl_UserItem UserItem, Tcl_WriterEdOperation Operation)
+	{
+	  string SQLText = "UPDATE " + cl_DBUtilsDM.cl_DB_USERS_TABLE + " SET PWD = @PWD, NOME_COMPLETO = @NOME_COMPLETO,"
+	    + " MUST_CHANGE_PWD = @MUST_CHANGE_PWD, CANNOT_CHANGE_PWD = @CANNOT_CHANGE_PWD WHERE USERNAME = @USERNAME";
+	  if (Operation == Tcl_WriterEdOperation.ewoInsert)
+	    SQLText = "INSERT INTO " + cl_DBUtilsDM.cl_DB_USERS_TABLE + " (USERNAME, PWD, NOME_COMPLETO, MUST_CHANGE_PWD, CANNOT_CHANGE_PWD)"
+	      + " VALUES (@USERNAME, @PWD, @NOME_COMPLETO, @MUST_CHANGE_PWD, @CANNOT_CHANGE_PWD)";
+	  if (Operation == Tcl_WriterEdOperation.ewoDelete)
+	    SQLText = "DELETE FROM " + cl_DBUtilsDM.cl_DB_USERS_TABLE + " WHERE USERNAME = @USERNAME";
+      using (FbConnection Conn = NewConnection(true))
+      {
+        using (FbTransaction Tran = NewTransaction(Conn))
+        {
+          using (FbCommand C = new FbCommand(SQLText, Conn, Tran))
+          {
+            C.Parameters.AddWithValue("@USERNAME", UserItem.UserName);
+            if (Operation != Tcl_WriterEdOperation.ewoDelete)
+            {
+              C.Parameters.AddWithValue("@PWD", UserItem.Password);
+              C.Parameters.AddWithValue("@NOME_COMPLETO", UserItem.NomeCompleto);
+              C.Parameters.AddWithValue("@MUST_CHANGE_PWD", UserItem.MustChangePassword ? "S" : "N");
+              C.Parameters.AddWithValue("@CANNOT_CHANGE_PWD", UserItem.CanChangePassword ? "N" : "S");
+            }
+            C.ExecuteNonQuery();
+          }
+          Tran.Commit();
+        }
+      }
+	  return true;
 	}
 	// --------------------------------------------------------------
 	public override bool UpdateDBGridColumns(string ID, GridColumnStylesCollection Columns, Tcl_WriterOperation Operation)

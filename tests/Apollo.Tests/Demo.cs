@@ -1,0 +1,139 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Apollo;
+using Dataset.CommonLib;
+using FirebirdSql.Data.FirebirdClient;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Apollo.Tests
+{
+    /// <summary>
+    /// Starts the program as Program.Main joins it, against a freshly made demo database, and
+    /// answers its modal dialogs from a timer.
+    /// </summary>
+    public static class Demo
+    {
+        public static string AppPath { get { return cl_Utils.ApplicationPath; } }
+
+        public static string CfgFile { get { return Path.Combine(AppPath, "Apollo.CFG"); } }
+
+        /// <summary>A fresh demo database and Apollo.CFG made from the sample.</summary>
+        public static void Reset()
+        {
+            string Dir = AppPath;
+            while (!File.Exists(Path.Combine(Dir, "db", "create.sh"))) Dir = Path.GetDirectoryName(Dir);
+            Process P = Process.Start(new ProcessStartInfo("bash", Path.Combine(Dir, "db", "create.sh")) { UseShellExecute = false, RedirectStandardOutput = true });
+            P.StandardOutput.ReadToEnd();
+            P.WaitForExit();
+            Assert.Equal(0, P.ExitCode);
+            foreach (string F in new[] { CfgFile })
+                if (File.Exists(F)) File.Delete(F);
+            foreach (string D in new[] { "Cache", "GridsCache" })
+                if (Directory.Exists(Path.Combine(AppPath, D))) Directory.Delete(Path.Combine(AppPath, D), true);
+            new Tcl_ConfigFile(CfgFile, true, Path.Combine(AppPath, "Apollo_Sample.Cfg"));
+            foreach (FieldInfo F in typeof(AppModules).GetFields()) F.SetValue(null, false);
+        }
+
+        public static void SetOption(string Key, string Value)
+        {
+            Tcl_ConfigFile C = new Tcl_ConfigFile(CfgFile);
+            C.SettingsString(Key, Tcl_ConfigFile.Operation.Save, ref Value);
+            C.SaveConfig();
+        }
+
+        /// <summary>Program.Main's start-up, without its message loop.</summary>
+        public static bool Start(string UserName, string Password)
+        {
+            Tcl_DBUtilsDM_Name();
+            using (TSplashW Splash = new TSplashW())
+            {
+                Program.MainDM = new TDMMain();
+                Program.MainDM.Initialize();
+                AppStartUpManager.Initialize(Splash);
+                Program.MainDM.LoadConfiguration();
+            }
+            return cl_SecurityUtils.SecurityProvider.Login(UserName, Password);
+        }
+
+        private static void Tcl_DBUtilsDM_Name()
+        {
+            Dataset.CommonLib.Data.Tcl_DBUtilsDM.cl_INI_CFG_FILENAME = "Apollo.CFG";
+        }
+
+        /// <summary>Reset, start as the demo user, then the module flags a test needs.</summary>
+        public static void StartDemo()
+        {
+            Reset();
+            Assert.True(Start("demo", "demo"));
+        }
+
+        public static FbConnection Connect()
+        {
+            return Program.MainDM.NewConnection(true);
+        }
+
+        public static object Scalar(string SQL, params object[] Values)
+        {
+            using (FbConnection CN = Connect())
+            using (FbCommand C = new FbCommand(SQL, CN))
+            {
+                for (int i = 0; i < Values.Length; i++) C.Parameters.AddWithValue("@P" + i, Values[i]);
+                return C.ExecuteScalar();
+            }
+        }
+
+        public static T Field<T>(object Owner, string Name)
+        {
+            return (T)Owner.GetType().GetField(Name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(Owner);
+        }
+
+        public static object Call(object Owner, string Name, params object[] Args)
+        {
+            return Owner.GetType().GetMethod(Name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(Owner, Args);
+        }
+
+        /// <summary>
+        /// Answers the next modal forms in order, one step each, from a timer; returns the texts
+        /// of the forms it answered.
+        /// </summary>
+        public static System.Collections.Generic.List<string> Answer(params Action<Form>[] Steps)
+        {
+            var Seen = Application.OpenForms.Cast<Form>().ToList();
+            var Texts = new System.Collections.Generic.List<string>();
+            int Next = 0;
+            Timer T = new Timer();
+            T.Interval = 150;
+            T.Tick += delegate
+            {
+                Form F = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Visible && !Seen.Contains(x));
+                if (F == null) return;
+                Seen.Add(F);
+                Texts.Add(F.Text + ": " + string.Join(" ", F.Controls.Cast<Control>().Select(c => c.Text)));
+                if (Next < Steps.Length) Steps[Next++](F);
+                if (Next >= Steps.Length) T.Stop();
+            };
+            T.Start();
+            return Texts;
+        }
+
+        /// <summary>Clicks the button of a message box whose text is given.</summary>
+        public static Action<Form> Button(string Text)
+        {
+            return F =>
+            {
+                foreach (Control C in F.Controls)
+                    if (C is Button && ((Button)C).Text.Replace("&", "") == Text) { ((Button)C).PerformClick(); return; }
+                F.Close();
+            };
+        }
+
+        public static readonly Action<Form> OK = F => F.DialogResult = DialogResult.OK;
+        public static readonly Action<Form> Cancel = F => F.DialogResult = DialogResult.Cancel;
+    }
+}
