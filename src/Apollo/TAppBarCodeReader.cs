@@ -213,8 +213,9 @@ namespace Apollo
 			get 
 			{
                 DataRow R = null;
-                // Null when the grid has no selected row. Callers check this before use.
-                if (grArticoli.CurrentRowIndex >= 0) R = dbArticoli.Rows[grArticoli.CurrentRowIndex];
+                // Null when the grid has no selected row (an empty list may still report row 0).
+                // Callers check this before use.
+                if (grArticoli.CurrentRowIndex >= 0 && grArticoli.CurrentRowIndex < dbArticoli.Rows.Count) R = dbArticoli.Rows[grArticoli.CurrentRowIndex];
                 return R;
             }
 		}

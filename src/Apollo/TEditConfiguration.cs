@@ -210,7 +210,7 @@ namespace Apollo {
         public DataRow CurrentRow {
             get {
                 DataRow R = null;
-                if (grSettings.CurrentRowIndex >= 0)
+                if (grSettings.CurrentRowIndex >= 0 && grSettings.CurrentRowIndex < dbSettings.Rows.Count)
                     R = dbSettings.Rows[grSettings.CurrentRowIndex];
                 return R;
             }

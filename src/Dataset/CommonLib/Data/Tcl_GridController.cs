@@ -15,6 +15,10 @@ namespace Dataset.CommonLib.Data
             if (grid == null) throw new Exception("Grid cannot be null");
             _Grid = grid;
             Grid.TableStyles.Add(this);
+            // Read-only, as the handheld's grid was: no add-new row, no cell editing; the input
+            // field, not the grid, takes the focus when the window opens.
+            Grid.ReadOnly = true;
+            Grid.TabStop = false;
             Grid.KeyDown += new KeyEventHandler(evGridKeyDown);
             Grid.CurrentCellChanged += new EventHandler(evGridCellChanged);
         }
