@@ -88,15 +88,26 @@ namespace Apollo.Tests
             }
         }
 
+        private static FieldInfo FindField(Type T, string Name)
+        {
+            FieldInfo F = null;
+            for (; F == null && T != null; T = T.BaseType)
+                F = T.GetField(Name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+            return F;
+        }
+
         public static T Field<T>(object Owner, string Name)
         {
-            return (T)Owner.GetType().GetField(Name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(Owner);
+            FieldInfo F = FindField(Owner.GetType(), Name);
+            return F == null ? default(T) : (T)F.GetValue(Owner);
         }
 
         public static object Call(object Owner, string Name, params object[] Args)
         {
             return Owner.GetType().GetMethod(Name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(Owner, Args);
         }
+
+        private static Timer Answering = null;
 
         /// <summary>
         /// Answers the next modal forms in order, one step each, from a timer; returns the texts
@@ -107,15 +118,17 @@ namespace Apollo.Tests
             var Seen = Application.OpenForms.Cast<Form>().ToList();
             var Texts = new System.Collections.Generic.List<string>();
             int Next = 0;
-            Timer T = new Timer();
+            if (Answering != null) Answering.Stop();
+            Timer T = Answering = new Timer();
             T.Interval = 150;
             T.Tick += delegate
             {
                 Form F = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Visible && !Seen.Contains(x));
                 if (F == null) return;
                 Seen.Add(F);
-                Texts.Add(F.Text + ": " + string.Join(" ", F.Controls.Cast<Control>().Select(c => c.Text)));
-                if (Next < Steps.Length) Steps[Next++](F);
+                Texts.Add(F.Text + ": " + (Field<string>(F, "msgbox_text") ?? string.Join(" ", F.Controls.Cast<Control>().Select(c => c.Text))));
+                try { Steps[Next++](F); }
+                catch (Exception E) { Texts.Add("Step failed: " + E.Message); F.Close(); }
                 if (Next >= Steps.Length) T.Stop();
             };
             T.Start();
@@ -131,6 +144,26 @@ namespace Apollo.Tests
                     if (C is Button && ((Button)C).Text.Replace("&", "") == Text) { ((Button)C).PerformClick(); return; }
                 F.Close();
             };
+        }
+
+        /// <summary>Picks the row of a record picker whose field has the value.</summary>
+        public static Action<Form> Pick(string FieldName, object Value)
+        {
+            return F =>
+            {
+                System.Data.DataTable T = Field<System.Data.DataTable>(F, "dbLista");
+                DataGrid G = Field<DataGrid>(F, "grLista");
+                for (int i = 0; i < T.Rows.Count; i++)
+                    if (T.Rows[i][FieldName].ToString() == Value.ToString()) G.CurrentRowIndex = i;
+                F.DialogResult = DialogResult.OK;
+            };
+        }
+
+        /// <summary>Lets the message loop run until the answered dialogs are done.</summary>
+        public static void Pump(int Milliseconds)
+        {
+            DateTime Until = DateTime.Now.AddMilliseconds(Milliseconds);
+            while (DateTime.Now < Until) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
         }
 
         public static readonly Action<Form> OK = F => F.DialogResult = DialogResult.OK;
