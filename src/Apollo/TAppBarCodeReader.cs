@@ -1173,11 +1173,10 @@ namespace Apollo
         /// </summary>
         private DataRow SpalmaQuantita(DataRow R, Double Quantita)
         {
-            DataRow Result = null;
+            DataRow Result = R;
             bool Next;
             do
             {
-                Result = R;
                 Double QRes = cl_Utils.ToDouble(R["Q_ORDINE"]) - cl_Utils.ToDouble(R["QUANTITA"]);
                 if (QRes > 0)
                 {

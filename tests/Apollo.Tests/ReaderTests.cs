@@ -50,5 +50,191 @@ namespace Apollo.Tests
                 R.Close();
             }
         }
+
+        private static bool Valid(TAppBarCodeReader R, int Row)
+        {
+            return (bool)Demo.Call(R, "IsValidArticolo", Rows(R).Rows[Row]);
+        }
+
+        private static void Select(TAppBarCodeReader R, int Row)
+        {
+            Demo.Field<DataGrid>(R, "grArticoli").CurrentRowIndex = Row;
+        }
+
+        [Fact]
+        public void UnknownCodesAndRepeatedBoxesAreInvalid()
+        {
+            Demo.StartDemo();
+            using (TAppBarCodeReader R = Open())
+            {
+                Scan(R, "XYZ");
+                Scan(R, "SC000001");
+                Scan(R, "SC000001");
+                DataTable T = Rows(R);
+                Assert.Equal("<Art.Non Trovato>", T.Rows[0]["DESCRIZIONE"]);
+                Assert.False(Valid(R, 0));
+                Assert.Equal(25.5, T.Rows[1]["QUANTITA"]);
+                Assert.Equal(3, T.Rows[1]["CONFEZIONI"]);
+                Assert.True(Valid(R, 1));
+                Assert.False(Valid(R, 2));
+                // a box read with more than its residue is invalid too
+                T.Rows[1]["QUANTITA"] = 30.0;
+                Assert.False(Valid(R, 1));
+                T.Clear();
+                R.Close();
+            }
+        }
+
+        [Fact]
+        public void ChangesDeletesAndProposesTheLastQuantity()
+        {
+            Demo.StartDemo();
+            using (TAppBarCodeReader R = Open())
+            {
+                Scan(R, "3*8003");
+                DataTable T = Rows(R);
+                Demo.Answer(F => { ((TAppBarcodeChangeQ)F).Quantita = 7; F.DialogResult = DialogResult.OK; });
+                Demo.Call(R, "ChangeQuantita");
+                Assert.Equal(7.0, T.Rows[0]["QUANTITA"]);
+                R.ProponiQuantita = true;
+                Scan(R, "8001");
+                Assert.Equal(7.0, T.Rows[1]["QUANTITA"]);
+                Demo.Call(R, "DeleteCurrent");
+                Assert.Single(T.Rows);
+                Assert.Equal("ART001", T.Rows[0]["COD_ART"]);
+                var Texts = Demo.Answer(Demo.Button("No"));
+                R.Close();
+                Assert.Contains("La lista contiene alcuni articoli", Texts[0]);
+                Assert.True(R.Visible);
+                T.Clear();
+                R.Close();
+            }
+        }
+
+        [Fact]
+        public void AssociatesAnUnknownBarcode()
+        {
+            Demo.StartDemo();
+            using (TAppBarCodeReader R = Open())
+            {
+                Scan(R, "9999");
+                Select(R, 0);
+                Demo.Answer(F => { Demo.Call(F, "RefineQuery"); Demo.Pick("CODICE", "ART001")(F); }, Demo.Pick("COLORE", "BLU"),
+                    F => { ((TAppBarcodeChangeQ)F).Quantita = 4; F.DialogResult = DialogResult.OK; });
+                Demo.Call(R, "MapBarcode");
+                Assert.Equal("Maglia cotone", Rows(R).Rows[0]["DESCRIZIONE"]);
+                Rows(R).Clear();
+                R.Close();
+            }
+            Assert.Equal("ART001 BLU 4", Demo.Scalar("SELECT COD_ART || ' ' || COLORE || ' ' || CAST(Q_CONFEZIONE AS INTEGER) FROM ART_BARCODE WHERE BARCODE = '9999'"));
+        }
+
+        [Fact]
+        public void SavesTheListAndQueuesALabel()
+        {
+            Demo.StartDemo();
+            using (TAppBarCodeReader R = Open())
+            {
+                Scan(R, "8001");
+                Scan(R, "8002");
+                Select(R, 0);
+                var Texts = Demo.Answer(Demo.OK);
+                Demo.Call(R, "PrintLabel");
+                Assert.Contains("Stampa etichetta inviata", Texts[0]);
+                Texts = Demo.Answer(Demo.OK);
+                Demo.Call(R, "SaveBarCodeList");
+                Assert.Contains("Salvata Correttamente", Texts[0]);
+                Assert.Empty(Rows(R).Rows);
+                R.Close();
+            }
+            Assert.Equal("8001", Demo.Scalar("SELECT BARCODE FROM SERVICE_LABEL_PRINT"));
+            Assert.Equal("8001 1 demo,8002 12 demo", Demo.Scalar("SELECT LIST(BARCODE || ' ' || CAST(QUANTITA AS INTEGER) || ' ' || USERNAME) FROM (SELECT * FROM LETTURE_BARCODE ORDER BY BARCODE)"));
+        }
+
+        [Fact]
+        public void OrdersOfOneCustomerOnlyAndRequiredBeforeScans()
+        {
+            Demo.Reset();
+            Demo.SetOption("OrderMatchRequired", "true");
+            Assert.True(Demo.Start("demo", "demo"));
+            using (TAppBarCodeReader R = Open())
+            {
+                var Texts = Demo.Answer(Demo.OK);
+                Scan(R, "8001");
+                Assert.Contains("E' necessario specificare un Ordine", Texts[0]);
+                Scan(R, "ORD?10");
+                Scan(R, "ORD?11");
+                Texts = Demo.Answer(Demo.OK);
+                Scan(R, "ORD?12");
+                Assert.Contains("Ordini di nominativi diversi", Texts[0]);
+                Scan(R, "8001");
+                Scan(R, "8002");
+                Assert.Equal(1004, Rows(R).Rows[1]["ID_RIGO_ORD"]);
+                Assert.Equal("C001", R.CurrentCodNome);
+                Assert.Equal(11, R.CurrentIDOrdine);
+                Rows(R).Clear();
+                R.Close();
+            }
+        }
+
+        [Fact]
+        public void OrderPreviewListsTheOrderAndSpreadsReadings()
+        {
+            Demo.Reset();
+            Demo.SetOption("EnabledOrderPreview", "true");
+            Assert.True(Demo.Start("demo", "demo"));
+            using (TAppBarCodeReader R = Open())
+            {
+                Scan(R, "ORD?10");
+                DataTable T = Rows(R);
+                Assert.Equal(2, T.Rows.Count);
+                Scan(R, "3*8002");
+                Assert.Equal(36.0, T.Rows[1]["QUANTITA"]);
+                var Texts = Demo.Answer(Demo.OK);
+                Scan(R, "ORD?12");
+                Assert.Contains("Ordine con cliente o destinazione diverso", Texts[0]);
+                Scan(R, "ORD?11");
+                Assert.Equal(3, T.Rows.Count);
+                T.Clear();
+                R.Close();
+            }
+        }
+
+        [Fact]
+        public void SupplierScanUsesItsPackageSize()
+        {
+            Demo.StartDemo();
+            using (TAppBarCodeReader R = Open())
+            {
+                Scan(R, "FOR?F001");
+                Scan(R, "2*8001");
+                Assert.Equal(12.0, Rows(R).Rows[0]["QUANTITA"]);
+                Rows(R).Clear();
+                R.Close();
+            }
+        }
+
+        [Fact]
+        public void SpalmaQuantitaFillsOpenLinesThenTheFirst()
+        {
+            Demo.Reset();
+            Demo.SetOption("EnabledOrderPreview", "true");
+            Assert.True(Demo.Start("demo", "demo"));
+            using (TAppBarCodeReader R = Open())
+            {
+                DataTable T = Rows(R);
+                foreach (double[] V in new[] { new[] { 5.0, 3.0 }, new[] { 4.0, 0.0 } })
+                {
+                    DataRow N = T.NewRow();
+                    N["COD_ART"] = "ART001"; N["Q_ORDINE"] = V[0]; N["QUANTITA"] = V[1];
+                    T.Rows.Add(N);
+                }
+                Demo.Call(R, "SpalmaQuantita", T.Rows[0], 10.0);
+                Assert.Equal(9.0, T.Rows[0]["QUANTITA"]);
+                Assert.Equal(4.0, T.Rows[1]["QUANTITA"]);
+                T.Clear();
+                R.Close();
+            }
+        }
     }
 }
