@@ -123,6 +123,7 @@ namespace Apollo.Tests
             T.Interval = 150;
             T.Tick += delegate
             {
+                Seen.RemoveAll(x => !x.Visible);
                 Form F = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Visible && !Seen.Contains(x));
                 if (F == null) return;
                 Seen.Add(F);

@@ -123,7 +123,7 @@ public class Tcl_IBUtilsDM: Tcl_DBUtilsDM
 		          _SystemTable.TableName = cl_DBUtilsDM.cl_DB_SYSTABLE;
 						  // Each successful connect refreshes the offline copy that the catch
 						  // block reads back when the server is down.
-						  _SystemTable.WriteXml(cl_Utils.PathTerminate(CachePath) + cl_DBUtilsDM.cl_DB_SYSTABLE + ".XML");
+						  _SystemTable.WriteXml(cl_Utils.PathTerminate(CachePath) + cl_DBUtilsDM.cl_DB_SYSTABLE + ".XML", XmlWriteMode.WriteSchema);
 		        }
             // The transaction only reads, so it is rolled back rather than committed.
             Tran.Rollback();
@@ -234,7 +234,7 @@ public class Tcl_IBUtilsDM: Tcl_DBUtilsDM
 	  {
 	    try
 	    {
-	      T.WriteXml(FileName);
+	      T.WriteXml(FileName, XmlWriteMode.WriteSchema);
 	    }
 	    catch{}
 	  }
@@ -400,6 +400,8 @@ public class Tcl_IBUtilsDM: Tcl_DBUtilsDM
 	// --------------------------------------------------------------
 	public override bool UpdateUser(Tcl_UserItem UserItem, Tcl_WriterEdOperation Operation)
 	{
+	  // Off-line nothing is written.
+	  if (!DataBaseavailable) return false;
 	  string SQLText = "UPDATE " + cl_DBUtilsDM.cl_DB_USERS_TABLE + " SET PWD = @PWD, NOME_COMPLETO = @NOME_COMPLETO,"
 	    + " MUST_CHANGE_PWD = @MUST_CHANGE_PWD, CANNOT_CHANGE_PWD = @CANNOT_CHANGE_PWD WHERE USERNAME = @USERNAME";
 	  if (Operation == Tcl_WriterEdOperation.ewoInsert)
@@ -526,7 +528,7 @@ public class Tcl_IBUtilsDM: Tcl_DBUtilsDM
 	            R["CINDEX"] = Columns.IndexOf(C);
 	            DT.Rows.Add(R);
 	          }
-	          DT.WriteXml(Path);
+	          DT.WriteXml(Path, XmlWriteMode.WriteSchema);
 	        }
 	      } finally {
 	        if (DT != null) DT.Dispose();
