@@ -32,8 +32,7 @@ namespace Apollo.Tests
             P.StandardOutput.ReadToEnd();
             P.WaitForExit();
             Assert.Equal(0, P.ExitCode);
-            foreach (string F in new[] { CfgFile })
-                if (File.Exists(F)) File.Delete(F);
+            if (File.Exists(CfgFile)) File.Delete(CfgFile);
             foreach (string D in new[] { "Cache", "GridsCache" })
                 if (Directory.Exists(Path.Combine(AppPath, D))) Directory.Delete(Path.Combine(AppPath, D), true);
             new Tcl_ConfigFile(CfgFile, true, Path.Combine(AppPath, "Apollo_Sample.Cfg"));
@@ -50,7 +49,7 @@ namespace Apollo.Tests
         /// <summary>Program.Main's start-up, without its message loop.</summary>
         public static bool Start(string UserName, string Password)
         {
-            Tcl_DBUtilsDM_Name();
+            Dataset.CommonLib.Data.Tcl_DBUtilsDM.cl_INI_CFG_FILENAME = "Apollo.CFG";
             using (TSplashW Splash = new TSplashW())
             {
                 Program.MainDM = new TDMMain();
@@ -61,15 +60,11 @@ namespace Apollo.Tests
             return cl_SecurityUtils.SecurityProvider.Login(UserName, Password);
         }
 
-        private static void Tcl_DBUtilsDM_Name()
-        {
-            Dataset.CommonLib.Data.Tcl_DBUtilsDM.cl_INI_CFG_FILENAME = "Apollo.CFG";
-        }
-
-        /// <summary>Reset, start as the demo user, then the module flags a test needs.</summary>
-        public static void StartDemo()
+        /// <summary>Reset, set the options given as key, value pairs, start as the demo user.</summary>
+        public static void StartDemo(params string[] Options)
         {
             Reset();
+            for (int i = 0; i + 1 < Options.Length; i += 2) SetOption(Options[i], Options[i + 1]);
             Assert.True(Start("demo", "demo"));
         }
 

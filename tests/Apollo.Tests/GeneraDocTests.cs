@@ -20,9 +20,7 @@ namespace Apollo.Tests
         [Fact]
         public void GeneratesADDTFromAnOrderItsReadingsAndABox()
         {
-            Demo.Reset();
-            Demo.SetOption("OptCausaleDDT", "VEN");
-            Assert.True(Demo.Start("demo", "demo"));
+            Demo.StartDemo("OptCausaleDDT", "VEN");
             using (TAppBarCodeReader R = OpenWithDocuments())
             {
                 ReaderTests.Scan(R, "ORD?12");
@@ -81,9 +79,7 @@ namespace Apollo.Tests
         [Fact]
         public void AGroupedRowKeepsThePacksOfItsBoxes()
         {
-            Demo.Reset();
-            Demo.SetOption("OptCausaleDDT", "VEN");
-            Assert.True(Demo.Start("demo", "demo"));
+            Demo.StartDemo("OptCausaleDDT", "VEN");
             Demo.Scalar("INSERT INTO ART_BARCODE (BARCODE, TIPO, COD_ART, COLORE, PARTITA, NUMERO_SCATOLA, Q_RESIDUA, N_CONF_RESIDUE) VALUES (@P0, 3, 'ART003', 'NERO', 'L10', 9, 5, 1)", "SC000009");
             using (TAppBarCodeReader R = OpenWithDocuments())
             {
@@ -102,9 +98,7 @@ namespace Apollo.Tests
         [Fact]
         public void OrderLinesResidueDropsButNotBelowZero()
         {
-            Demo.Reset();
-            Demo.SetOption("OptCausaleDDT", "VEN");
-            Assert.True(Demo.Start("demo", "demo"));
+            Demo.StartDemo("OptCausaleDDT", "VEN");
             using (TAppBarCodeReader R = OpenWithDocuments())
             {
                 ReaderTests.Scan(R, "ORD?10");

@@ -127,9 +127,7 @@ namespace Apollo.Tests
         [Fact]
         public void OffLineStartUsesTheCacheAndRefusesDatabaseScreens()
         {
-            Demo.Reset();
-            Demo.SetOption("CacheSecurity", "true");
-            Assert.True(Demo.Start("demo", "demo"));
+            Demo.StartDemo("CacheSecurity", "true");
             Demo.SetOption("DataBaseOffLine", "true");
             Assert.True(Demo.Start("demo", "demo"));
             Assert.False(Program.MainDM.DataBaseavailable);
@@ -189,9 +187,7 @@ namespace Apollo.Tests
         [Fact]
         public void OptionsNeedTheirModule()
         {
-            Demo.Reset();
-            Demo.SetOption("BCodeColoreRequired", "true");
-            Assert.True(Demo.Start("demo", "demo"));
+            Demo.StartDemo("BCodeColoreRequired", "true");
             Assert.False(Program.MainDM.BCodeColoreRequired);
             AppModules.COLORI = true;
             Program.MainDM.LoadConfiguration();

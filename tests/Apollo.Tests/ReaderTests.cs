@@ -154,9 +154,7 @@ namespace Apollo.Tests
         [Fact]
         public void OrdersOfOneCustomerOnlyAndRequiredBeforeScans()
         {
-            Demo.Reset();
-            Demo.SetOption("OrderMatchRequired", "true");
-            Assert.True(Demo.Start("demo", "demo"));
+            Demo.StartDemo("OrderMatchRequired", "true");
             using (TAppBarCodeReader R = Open())
             {
                 var Texts = Demo.Answer(Demo.OK);
@@ -180,9 +178,7 @@ namespace Apollo.Tests
         [Fact]
         public void OrderPreviewListsTheOrderAndSpreadsReadings()
         {
-            Demo.Reset();
-            Demo.SetOption("EnabledOrderPreview", "true");
-            Assert.True(Demo.Start("demo", "demo"));
+            Demo.StartDemo("EnabledOrderPreview", "true");
             using (TAppBarCodeReader R = Open())
             {
                 Scan(R, "ORD?10");
@@ -217,9 +213,7 @@ namespace Apollo.Tests
         [Fact]
         public void SpalmaQuantitaFillsOpenLinesThenTheFirst()
         {
-            Demo.Reset();
-            Demo.SetOption("EnabledOrderPreview", "true");
-            Assert.True(Demo.Start("demo", "demo"));
+            Demo.StartDemo("EnabledOrderPreview", "true");
             using (TAppBarCodeReader R = Open())
             {
                 DataTable T = Rows(R);
