@@ -687,7 +687,9 @@ namespace Apollo
                                                     // Remembers where the new order lines start so the
                                                     // first of them gets selected.
                                                     Int32 RowIndexToSelect = dbArticoli.Rows.Count;
-
+                                                    // Mono's grid and the first row of an empty list:
+                                                    // the lines are added unbound.
+                                                    if (RowIndexToSelect == 0) grArticoli.DataSource = null;
                                                     foreach (DataRow RR in TBR.Rows)
                                                     {
                                                         DataRow NewRow = dbArticoli.NewRow();
@@ -701,6 +703,7 @@ namespace Apollo
                                                         NewRow["CONFEZIONI"] = 0;
                                                         dbArticoli.Rows.Add(NewRow);
                                                     }
+                                                    if (grArticoli.DataSource == null) grArticoli.DataSource = dbArticoli;
                                                     if(RowIndexToSelect < dbArticoli.Rows.Count)
                                                         grArticoli.CurrentRowIndex = RowIndexToSelect;
                                                 }
@@ -1116,7 +1119,11 @@ namespace Apollo
                                     System.Threading.Thread.Sleep(150);
                                     cl_CoreDLL.MessageBeep(0);
                                 }
+                                // Mono's grid stops following the current row when the first
+                                // row comes into its empty list: that row is added unbound.
+                                if (Nuovo && dbArticoli.Rows.Count == 0) grArticoli.DataSource = null;
                                 if (Nuovo) dbArticoli.Rows.Add(Row);
+                                if (grArticoli.DataSource == null) grArticoli.DataSource = dbArticoli;
                                 // Selects the added or updated row so it can be edited or deleted
                                 // right away.
                                 grArticoli.CurrentRowIndex = dbArticoli.Rows.IndexOf(Row);

@@ -31,6 +31,13 @@ namespace Apollo.Tests
             return Demo.Field<DataTable>(R, "dbArticoli");
         }
 
+        /// <summary>An arrow key in the Bar-Code field, as the operator moves through the list.</summary>
+        private static void Key(TAppBarCodeReader R, Keys K)
+        {
+            Demo.Call(Demo.Field<TextBox>(R, "fBarcode"), "OnKeyDown", new KeyEventArgs(K));
+            Application.DoEvents();
+        }
+
         [Fact]
         public void ScansPlainPackageAndCountedCodes()
         {
@@ -46,6 +53,9 @@ namespace Apollo.Tests
                 Assert.Equal(1.0, T.Rows[0]["QUANTITA"]);
                 Assert.Equal(12.0, T.Rows[1]["QUANTITA"]);
                 Assert.Equal(3.0, T.Rows[2]["QUANTITA"]);
+                // the reading just scanned is selected and the next scan still goes to the field
+                Assert.Equal("ART003", R.CurrentRow["COD_ART"]);
+                Assert.True(Demo.Field<TextBox>(R, "fBarcode").Focused);
                 T.Clear();
                 R.Close();
             }
@@ -91,17 +101,20 @@ namespace Apollo.Tests
             Demo.StartDemo();
             using (TAppBarCodeReader R = Open())
             {
+                Scan(R, "8001");
+                Scan(R, "8002");
                 Scan(R, "3*8003");
+                Key(R, Keys.Up);
                 DataTable T = Rows(R);
                 Demo.Answer(F => { ((TAppBarcodeChangeQ)F).Quantita = 7; F.DialogResult = DialogResult.OK; });
                 Demo.Call(R, "ChangeQuantita");
-                Assert.Equal(7.0, T.Rows[0]["QUANTITA"]);
+                Assert.Equal(7.0, T.Rows[1]["QUANTITA"]);
                 R.ProponiQuantita = true;
                 Scan(R, "8001");
-                Assert.Equal(7.0, T.Rows[1]["QUANTITA"]);
+                Assert.Equal(3.0, T.Rows[3]["QUANTITA"]);
                 Demo.Call(R, "DeleteCurrent");
-                Assert.Single(T.Rows);
-                Assert.Equal("ART001", T.Rows[0]["COD_ART"]);
+                Assert.Equal(3, T.Rows.Count);
+                Assert.Equal("ART003", T.Rows[2]["COD_ART"]);
                 var Texts = Demo.Answer(Demo.Button("No"));
                 R.Close();
                 Assert.Contains("La lista contiene alcuni articoli", Texts[0]);
@@ -184,6 +197,9 @@ namespace Apollo.Tests
                 Scan(R, "ORD?10");
                 DataTable T = Rows(R);
                 Assert.Equal(2, T.Rows.Count);
+                Assert.Equal("ART001", R.CurrentRow["COD_ART"]);
+                Key(R, Keys.Down);
+                Assert.Equal("ART002", R.CurrentRow["COD_ART"]);
                 Scan(R, "3*8002");
                 Assert.Equal(36.0, T.Rows[1]["QUANTITA"]);
                 var Texts = Demo.Answer(Demo.OK);

@@ -239,6 +239,12 @@ namespace Dataset.CommonLib.Data
         }
 
         //---------------------------------------------------------------------------------------------------------------
+        // The handheld's grid had no cell editor: the controller field keeps the focus when the row moves.
+        protected override void Edit(CurrencyManager source, int rowNum, Rectangle bounds, bool readOnly, string displayText, bool cellIsVisible)
+        {
+        }
+
+        //---------------------------------------------------------------------------------------------------------------
         protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum,
                                       Brush backBrush, Brush foreBrush, bool alignToRight)
         {
