@@ -33,6 +33,17 @@ namespace Apollo.Tests
                 W.Show();
                 Key(W, "fBarcode", "SC000002");
                 Assert.Equal("ART001", Label(W, "fCodArt"));
+                // the article is drawn on screen too: a label whose line is too tall stays blank
+                Label L = Demo.Field<Label>(W, "fCodArt");
+                using (System.Drawing.Bitmap B = new System.Drawing.Bitmap(L.Width, L.Height))
+                {
+                    L.DrawToBitmap(B, new System.Drawing.Rectangle(0, 0, L.Width, L.Height));
+                    int Dark = 0;
+                    for (int x = 0; x < B.Width; x++)
+                        for (int y = 0; y < B.Height; y++)
+                            if (B.GetPixel(x, y).GetBrightness() < 0.5f) Dark++;
+                    Assert.True(Dark > 0);
+                }
                 Assert.Equal("10.00", Label(W, "fQResidua"));
                 Assert.Equal(System.Drawing.Color.Red, Demo.Field<Panel>(W, "pRiservato").BackColor);
                 DataTable Stock = (DataTable)Demo.Field<DataGrid>(W, "grGiacenze").DataSource;
