@@ -496,7 +496,7 @@ namespace Apollo
                                                 {
                                                     String BARCODE = cl_Utils.ToString(CurrentRow["BARCODE"]);
                                                     Double QTY = cl_Utils.ToDouble(CurrentRow["QUANTITA"]);
-                                                    dbArticoli.Rows.Remove(CurrentRow);
+                                                    RemoveCurrentRow();
                                                     Add(BARCODE, QTY, QTY);
                                                 }
                                             }
@@ -1204,6 +1204,15 @@ namespace Apollo
             return R;
         }
 
+        // Mono's list moves off a deleted last row without telling the grid, which then keeps
+        // a row that no longer exists: the row before it is selected first.
+        private void RemoveCurrentRow()
+        {
+            int Index = grArticoli.CurrentRowIndex;
+            if (Index > 0 && Index == dbArticoli.Rows.Count - 1) grArticoli.CurrentRowIndex = Index - 1;
+            dbArticoli.Rows.RemoveAt(Index);
+        }
+
         private void DeleteCurrent()
         {
             if (grArticoli.CurrentRowIndex >= 0)
@@ -1235,7 +1244,7 @@ namespace Apollo
                         }
                     }
                 }
-                dbArticoli.Rows.RemoveAt(grArticoli.CurrentRowIndex);
+                RemoveCurrentRow();
                 // The deleted row's quantity is taken off the barcode's read total so over-reading
                 // colours stay right.
                 if (QOrdList.ContainsKey(BARCODE))

@@ -44,6 +44,8 @@ namespace Apollo.Tests
             Demo.StartDemo();
             using (TAppBarCodeReader R = Open())
             {
+                // an arrow key on the empty list beeps and leaves the grid to follow the scans
+                Key(R, Keys.Up);
                 Scan(R, "8001");
                 Scan(R, "8002");
                 Scan(R, "3*8003");
@@ -115,6 +117,13 @@ namespace Apollo.Tests
                 Demo.Call(R, "DeleteCurrent");
                 Assert.Equal(3, T.Rows.Count);
                 Assert.Equal("ART003", T.Rows[2]["COD_ART"]);
+                // the last reading deleted, the new last one is selected, deleted in turn and the
+                // selection still follows
+                Assert.Equal("ART003", R.CurrentRow["COD_ART"]);
+                Demo.Call(R, "DeleteCurrent");
+                Scan(R, "8003");
+                Key(R, Keys.Up);
+                Assert.Equal("ART002", R.CurrentRow["COD_ART"]);
                 var Texts = Demo.Answer(Demo.Button("No"));
                 R.Close();
                 Assert.Contains("La lista contiene alcuni articoli", Texts[0]);
@@ -202,7 +211,15 @@ namespace Apollo.Tests
                 Assert.Equal("ART002", R.CurrentRow["COD_ART"]);
                 Scan(R, "3*8002");
                 Assert.Equal(36.0, T.Rows[1]["QUANTITA"]);
-                var Texts = Demo.Answer(Demo.OK);
+                // a new reading linked to ART002 is read again onto its line, which is selected
+                Scan(R, "9999");
+                var Texts = Demo.Answer(F => { Demo.Call(F, "RefineQuery"); Demo.Pick("CODICE", "ART002")(F); }, Demo.OK, Demo.OK);
+                Demo.Call(R, "MapBarcode");
+                Assert.Equal(2, Texts.Count);
+                Assert.Equal("ART002", R.CurrentRow["COD_ART"]);
+                Key(R, Keys.Up);
+                Assert.Equal("ART001", R.CurrentRow["COD_ART"]);
+                Texts = Demo.Answer(Demo.OK);
                 Scan(R, "ORD?12");
                 Assert.Contains("Ordine con cliente o destinazione diverso", Texts[0]);
                 Scan(R, "ORD?11");

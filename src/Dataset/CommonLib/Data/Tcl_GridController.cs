@@ -135,13 +135,13 @@ namespace Dataset.CommonLib.Data
 
         public bool SelectNextRow()
         {
-            try { Grid.CurrentRowIndex = Grid.CurrentRowIndex + 1; return true; }
+            try { if (Grid.BindingContext[Grid.DataSource, Grid.DataMember].Count == 0) return false; Grid.CurrentRowIndex = Grid.CurrentRowIndex + 1; return true; }
             catch { return false; }
         }
 
         public bool SelectPreviousRow()
         {
-            try { Grid.CurrentRowIndex = Grid.CurrentRowIndex - 1; return true; }
+            try { if (Grid.BindingContext[Grid.DataSource, Grid.DataMember].Count == 0) return false; Grid.CurrentRowIndex = Grid.CurrentRowIndex - 1; return true; }
             catch { return false; }
         }
 
