@@ -55,6 +55,8 @@ namespace Apollo
           ftBrush = new System.Drawing.SolidBrush(Color.Black);
         }
         g.DrawString(saMsg, f, ftBrush, new System.Drawing.PointF(52f, 130f));
+        f.Dispose();
+        ftBrush.Dispose();
       }
       this.imgWallpaper.Refresh();
 
@@ -157,7 +159,7 @@ namespace Apollo
     {
       try
       {
-        using (TGestNomi dlg = new TGestClienti())
+        using (TGestNomi dlg = new TGestFornitori())
         {
           dlg.ShowDialog();
         }

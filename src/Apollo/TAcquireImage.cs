@@ -34,11 +34,6 @@ namespace Apollo
             fsCliente.LookUpSQL = "SELECT RAGSOC FROM NOMI WHERE CODICE = '@Key'"; 
         }
 
-        ~TAcquireImage()
-        {
-            lstListaClienti.Dispose();
-        }
-
         private void menuItem1_Click(object sender, EventArgs e)
         {
             this.Close();
@@ -125,6 +120,7 @@ namespace Apollo
             {
                 components.Dispose();
             }
+            if (disposing) lstListaClienti.Dispose();
             base.Dispose(disposing);
         }
 

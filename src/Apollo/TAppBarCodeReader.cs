@@ -141,13 +141,13 @@ namespace Apollo
                 // quantity.
                 if (isScatolaChanged(dbArticoli.Rows[rowNum]))
                 {
-                    backBrush = new SolidBrush(System.Drawing.Color.Orange);
-                    foreBrush = new SolidBrush(System.Drawing.Color.Black);
+                    backBrush = System.Drawing.Brushes.Orange;
+                    foreBrush = System.Drawing.Brushes.Black;
                 }
                 else
                 {
-                    backBrush = new SolidBrush(System.Drawing.Color.Green);
-                    foreBrush = new SolidBrush(System.Drawing.Color.White);
+                    backBrush = System.Drawing.Brushes.Green;
+                    foreBrush = System.Drawing.Brushes.White;
                 }
             }
             if (Program.MainDM.MatchOrder)
@@ -161,8 +161,8 @@ namespace Apollo
                         if (QOrdList[Convert.ToString(dbArticoli.Rows[rowNum]["BARCODE"])].QLetta >
                             QOrdList[Convert.ToString(dbArticoli.Rows[rowNum]["BARCODE"])].QOrdine)
                         {
-                            backBrush = new SolidBrush(System.Drawing.Color.Orange);
-                            foreBrush = new SolidBrush(System.Drawing.Color.Red);
+                            backBrush = System.Drawing.Brushes.Orange;
+                            foreBrush = System.Drawing.Brushes.Red;
                         }
                     }
                     else
@@ -173,13 +173,13 @@ namespace Apollo
                         Double QARR = cl_Utils.ToDouble(dbArticoli.Rows[rowNum]["QUANTITA"]);
                         if (QORD == QARR)
                         {
-                            backBrush = new SolidBrush(System.Drawing.Color.Green);
-                            foreBrush = new SolidBrush(System.Drawing.Color.White);
+                            backBrush = System.Drawing.Brushes.Green;
+                            foreBrush = System.Drawing.Brushes.White;
                         }
                         if (QORD < QARR)
                         {
-                            backBrush = new SolidBrush(System.Drawing.Color.Orange);
-                            foreBrush = new SolidBrush(System.Drawing.Color.Red);
+                            backBrush = System.Drawing.Brushes.Orange;
+                            foreBrush = System.Drawing.Brushes.Red;
                         }
                     }
                 }
@@ -189,22 +189,24 @@ namespace Apollo
                     // orange.
                     if (CurrentIDOrdine > 0)
                     {
-                        backBrush = new SolidBrush(System.Drawing.Color.Orange);
-                        foreBrush = new SolidBrush(System.Drawing.Color.Black);
+                        backBrush = System.Drawing.Brushes.Orange;
+                        foreBrush = System.Drawing.Brushes.Black;
                     }
                 }
             }
+            Brush SelBack = null, SelFore = null;
             if (C.IsFocused(rowNum))
             {
-                backBrush = new SolidBrush(grArticoli.SelectionBackColor);
-                foreBrush = new SolidBrush(grArticoli.SelectionForeColor);
+                backBrush = SelBack = new SolidBrush(grArticoli.SelectionBackColor);
+                foreBrush = SelFore = new SolidBrush(grArticoli.SelectionForeColor);
             }   
             if (!IsValidArticolo(dbArticoli.Rows[rowNum]))
             {
-                backBrush = new SolidBrush(System.Drawing.Color.Red);
-                foreBrush = new SolidBrush(System.Drawing.Color.White);
+                backBrush = System.Drawing.Brushes.Red;
+                foreBrush = System.Drawing.Brushes.White;
             }
             C.DefaultDrawCell(g, bounds, source, rowNum, backBrush, foreBrush, alignToRight);
+            if (SelBack != null) { SelBack.Dispose(); SelFore.Dispose(); }
         }
 
         #region Properties
@@ -594,6 +596,8 @@ namespace Apollo
                                 RiferimentoTrovato = true;
                                 dbArticoli.Rows[i2]["QUANTITA"] = cl_Utils.ToDouble(dbArticoli.Rows[i2]["QUANTITA"]) + 
                                     cl_Utils.ToDouble(dbArticoli.Rows[i1]["QUANTITA"]);
+                                dbArticoli.Rows[i2]["CONFEZIONI"] = cl_Utils.ToInt(dbArticoli.Rows[i2]["CONFEZIONI"]) + 
+                                    cl_Utils.ToInt(dbArticoli.Rows[i1]["CONFEZIONI"]);
                                 // Box entries from the merged row are carried over into the
                                 // surviving row, so a grouped row keeps every box it covers.
                                 DataTable DA1 = (DataTable)dbArticoli.Rows[i1]["DB_SCATOLE"];
@@ -617,6 +621,7 @@ namespace Apollo
                 if (M.Genera())
                 {
                     dbArticoli.Clear();
+                    QOrdList.Clear();
                     CurrentCodFor = "";
                     CurrentCodNome = "";
                     CurrentLimitCreaDoc = "";
@@ -899,7 +904,10 @@ namespace Apollo
                 // For a box barcode, a row is invalid when the same barcode appears on any row
                 // above it. Only earlier rows are checked, so the first reading of a box stays
                 // valid and each repeat turns red.
-                for (Int32 i = R.Table.Rows.IndexOf(R) - 1; i >= 0; i--)
+                // A row not yet added to the list is checked against every row.
+                Int32 Index = R.Table.Rows.IndexOf(R);
+                if (Index < 0) Index = R.Table.Rows.Count;
+                for (Int32 i = Index - 1; i >= 0; i--)
                 {
                     if (cl_Utils.ToString(R["BARCODE"]) == cl_Utils.ToString(R.Table.Rows[i]["BARCODE"]))
                     {
@@ -989,11 +997,12 @@ namespace Apollo
                                 Row["Q_SCATOLA"] = cl_Utils.ToDouble(R["Q_RESIDUA"]);
                                 Row["CONF_SCATOLA"] = cl_Utils.ToInt(R["N_CONF_RESIDUE"]);
 
-                                if(Program.MainDM.MatchOrder)
+                                if(Program.MainDM.MatchOrder && cl_Utils.ToInt(Row["ID_RIGO_ORD"]) == 0)
                                 {
                                     // Links the reading to the first line of the current order
-                                    // with the same article. Colour and lot narrow the match only
-                                    // when the barcode record has them.
+                                    // with the same article, unless the row already has its order
+                                    // line. Colour and lot narrow the match only when the barcode
+                                    // record has them.
                                     String SQL = "SELECT FIRST 1 M.ID, M.QUANTITA, M.Q_RESIDUA FROM MOVIMENTI M " + 
                                         "WHERE M.IDDOCUMENTO = " + CurrentIDOrdine.ToString() + " AND M.COD_ART ="+cl_Utils.QuotedStr(R["COD_ART"]);
                                     if(!String.IsNullOrEmpty(R["COLORE"].ToString()))
@@ -1016,15 +1025,15 @@ namespace Apollo
                                                 Row["Q_ORD"] = cl_Utils.ToDouble(RM["QUANTITA"]);
                                             // Without preview, the quantity read per barcode is
                                             // tracked against the ordered quantity so over-reading
-                                            // can be shown in red. QLetta adds the proposed or
-                                            // explicit count before the package multiplication.
+                                            // can be shown in red. QLetta adds the explicit count,
+                                            // or else the proposed one, times the package size.
                                             if (!Program.MainDM.OrderPreview)
                                             {
                                                 TAppBarCodeReader.Qta Q;
                                                 if (!QOrdList.ContainsKey(BarCode))
                                                 {
                                                     Q = new Qta();
-                                                    Q.QLetta = Math.Max(Quantita, QEsplicita);
+                                                    Q.QLetta = (QEsplicita != 0 ? QEsplicita : Quantita) * DefaultQuantita;
                                                     Q.QOrdine = cl_Utils.ToDouble(RM["QUANTITA"]);
                                                     QOrdList.Add(BarCode, Q);
                                                 }
@@ -1034,7 +1043,7 @@ namespace Apollo
                                                     // a copy. The updated value has to be stored back as
                                                     // a whole.
                                                     Q = new Qta();
-                                                    Q.QLetta = QOrdList[BarCode].QLetta + Math.Max(Quantita, QEsplicita);
+                                                    Q.QLetta = QOrdList[BarCode].QLetta + (QEsplicita != 0 ? QEsplicita : Quantita) * DefaultQuantita;
                                                     Q.QOrdine = QOrdList[BarCode].QOrdine;
                                                     QOrdList[BarCode] = Q;
                                                 }
@@ -1095,6 +1104,7 @@ namespace Apollo
                                 Row["COD_ART"] = "";
                                 Row["COLORE"] = "";
                                 Row["PARTITA"] = "";
+                                if (QEsplicita != 0) Quantita = QEsplicita;
                             }
                             // When both quantity and packs are 0, for example after a cancelled
                             // dialog, no row is added or changed in quantity.

@@ -202,6 +202,10 @@ namespace Apollo
                 {
                     components.Dispose();
                 }
+                // The two pickers are created in code rather than added to components, so they
+                // are disposed here.
+                this.lstSelectColore.Dispose();
+                this.lstSelectPartite.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -458,15 +462,5 @@ namespace Apollo
             }
         }
 
-
-        /// <summary>
-        /// The two pickers are created in code rather than added to components, so they are
-        /// disposed here.
-        /// </summary>
-        ~TAppBarcodeChangeQ()
-        {
-          this.lstSelectColore.Dispose();
-          this.lstSelectPartite.Dispose();
-        }
     }
 }

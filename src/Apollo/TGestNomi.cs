@@ -68,13 +68,6 @@ namespace Apollo
             fRagSoc.Focus();
         }
 
-        ~TGestNomi()
-        {
-            // lstNomi is created by this form and released only here, in the finalizer, not in
-            // Dispose.
-            lstNomi.Dispose();
-        }
-
         #endregion
 
 
@@ -189,6 +182,8 @@ namespace Apollo
             {
                 components.Dispose();
             }
+            // lstNomi is created by this form, so it is released with it.
+            if (disposing) lstNomi.Dispose();
             base.Dispose(disposing);
         }
         private System.Windows.Forms.MainMenu MainMenu;

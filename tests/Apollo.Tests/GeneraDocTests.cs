@@ -86,8 +86,10 @@ namespace Apollo.Tests
                 ReaderTests.Scan(R, "ORD?12");
                 ReaderTests.Scan(R, "SC000001");
                 ReaderTests.Scan(R, "SC000009");
-                Demo.Answer(Demo.OK);
+                object Packs = null;
+                Demo.Answer(F => { Packs = ReaderTests.Rows(R).Rows[0]["CONFEZIONI"]; Demo.OK(F); });
                 Demo.Call(R, "GeneraDoc", TTipoDoc.DDT);
+                Assert.Equal(4, Packs);
                 R.Close();
             }
             Assert.Equal(1L, Demo.Scalar("SELECT COUNT(*) FROM MOVIMENTI WHERE IDDOCUMENTO = (SELECT MAX(ID) FROM DOCUMENTI)"));

@@ -113,6 +113,8 @@ namespace Apollo.Tests
                 Demo.Call(W, "evClick", Demo.Field<MenuItem>(W, "mnuChiudi"), EventArgs.Empty);
             }
             Assert.DoesNotContain("server3", File.ReadAllText(Demo.CfgFile));
+            // the saved file keeps what marks a setting as a check box
+            Assert.True(new Tcl_ConfigFile(Demo.CfgFile).IsSettingBoolean("CacheSecurity"));
         }
 
         [Fact]
@@ -139,6 +141,11 @@ namespace Apollo.Tests
         public void OffLineStartUsesTheCacheAndRefusesDatabaseScreens()
         {
             Demo.StartDemo("CacheSecurity", "true");
+            // an expired cache is read again from the server
+            Demo.Scalar("UPDATE SYSTEM_USERS SET NOME_COMPLETO = 'Nuovo Nome' WHERE USERNAME = 'demo'");
+            Program.MainDM.CacheExpiration = TimeSpan.Zero;
+            cl_SecurityUtils.SecurityProvider.Initialize();
+            Assert.Equal("Nuovo Nome", cl_SecurityUtils.SecurityProvider.Users.Find("demo").NomeCompleto);
             Demo.SetOption("DataBaseOffLine", "true");
             Assert.True(Demo.Start("demo", "demo"));
             Assert.False(Program.MainDM.DataBaseavailable);

@@ -79,16 +79,21 @@ namespace Apollo.Tests
             Demo.StartDemo();
             using (TAppBarCodeReader R = Open())
             {
-                Scan(R, "XYZ");
+                Scan(R, "3*XYZ");
                 Scan(R, "SC000001");
                 Scan(R, "SC000001");
                 DataTable T = Rows(R);
                 Assert.Equal("<Art.Non Trovato>", T.Rows[0]["DESCRIZIONE"]);
+                Assert.Equal(3.0, T.Rows[0]["QUANTITA"]);
                 Assert.False(Valid(R, 0));
                 Assert.Equal(25.5, T.Rows[1]["QUANTITA"]);
                 Assert.Equal(3, T.Rows[1]["CONFEZIONI"]);
                 Assert.True(Valid(R, 1));
                 Assert.False(Valid(R, 2));
+                // a repeated box is already invalid before it joins the list, when the beeps sound
+                DataRow Again = T.NewRow();
+                Again.ItemArray = T.Rows[1].ItemArray;
+                Assert.False((bool)Demo.Call(R, "IsValidArticolo", Again));
                 // a box read with more than its residue is invalid too
                 T.Rows[1]["QUANTITA"] = 30.0;
                 Assert.False(Valid(R, 1));
@@ -108,9 +113,12 @@ namespace Apollo.Tests
                 Scan(R, "3*8003");
                 Key(R, Keys.Up);
                 DataTable T = Rows(R);
-                Demo.Answer(F => { ((TAppBarcodeChangeQ)F).Quantita = 7; F.DialogResult = DialogResult.OK; });
+                Form Q = null;
+                Demo.Answer(F => { Q = F; ((TAppBarcodeChangeQ)F).Quantita = 7; F.DialogResult = DialogResult.OK; });
                 Demo.Call(R, "ChangeQuantita");
                 Assert.Equal(7.0, T.Rows[1]["QUANTITA"]);
+                // the dialog's pickers are released with it
+                Assert.True(Demo.Field<Form>(Q, "lstSelectColore").IsDisposed);
                 R.ProponiQuantita = true;
                 Scan(R, "8001");
                 Assert.Equal(3.0, T.Rows[3]["QUANTITA"]);
@@ -155,6 +163,7 @@ namespace Apollo.Tests
         public void SavesTheListAndQueuesALabel()
         {
             Demo.StartDemo();
+            DateTime Before;
             using (TAppBarCodeReader R = Open())
             {
                 Scan(R, "8001");
@@ -164,6 +173,7 @@ namespace Apollo.Tests
                 Demo.Call(R, "PrintLabel");
                 Assert.Contains("Stampa etichetta inviata", Texts[0]);
                 Texts = Demo.Answer(Demo.OK);
+                Before = DateTime.Now;
                 Demo.Call(R, "SaveBarCodeList");
                 Assert.Contains("Salvata Correttamente", Texts[0]);
                 Assert.Empty(Rows(R).Rows);
@@ -171,6 +181,8 @@ namespace Apollo.Tests
             }
             Assert.Equal("8001", Demo.Scalar("SELECT BARCODE FROM SERVICE_LABEL_PRINT"));
             Assert.Equal("8001 1 demo,8002 12 demo", Demo.Scalar("SELECT LIST(BARCODE || ' ' || CAST(QUANTITA AS INTEGER) || ' ' || USERNAME) FROM (SELECT * FROM LETTURE_BARCODE ORDER BY BARCODE)"));
+            // the reading time is kept to the millisecond
+            Assert.True((DateTime)Demo.Scalar("SELECT MIN(DATA) FROM LETTURE_BARCODE") >= Before.AddTicks(-(Before.Ticks % TimeSpan.TicksPerMillisecond)));
         }
 
         [Fact]
@@ -224,6 +236,9 @@ namespace Apollo.Tests
                 Assert.Contains("Ordine con cliente o destinazione diverso", Texts[0]);
                 Scan(R, "ORD?11");
                 Assert.Equal(3, T.Rows.Count);
+                // ART002 is in both orders: its first line keeps its own order line
+                Scan(R, "8002");
+                Assert.Equal(1002, T.Rows[1]["ID_RIGO_ORD"]);
                 T.Clear();
                 R.Close();
             }

@@ -286,6 +286,12 @@ namespace Dataset.CommonLib
                     w.WriteString(_Settings.Get(index));
                     w.WriteEndAttribute();
 
+                    // Help, hidden and boolean are written back when the loaded entry had them.
+                    string key = _Settings.GetKey(index);
+                    if (!string.IsNullOrEmpty(_SettingsHelp[key])) w.WriteAttributeString("help", _SettingsHelp[key]);
+                    if (IsSettingHidden(key)) w.WriteAttributeString("hidden", "true");
+                    if (IsSettingBoolean(key)) w.WriteAttributeString("boolean", "true");
+
                     w.WriteEndElement();
                     w.WriteRaw("\r\n");
                 }

@@ -38,13 +38,15 @@ namespace Dataset.CommonLib
     /// </summary>
     private void evDrawDataCell(Data.Tcl_GridColumn C, Graphics g, Rectangle bounds, CurrencyManager source, int rowNum, System.Drawing.Brush backBrush, System.Drawing.Brush foreBrush, bool alignToRight)
     {
+      System.Drawing.Brush SelBack = null, SelFore = null;
       if (C.IsFocused(rowNum))
       {
-        backBrush = new SolidBrush(grLista.SelectionBackColor);
-        foreBrush = new SolidBrush(grLista.SelectionForeColor);
+        backBrush = SelBack = new SolidBrush(grLista.SelectionBackColor);
+        foreBrush = SelFore = new SolidBrush(grLista.SelectionForeColor);
       }
 
       C.DefaultDrawCell(g, bounds, source, rowNum,    backBrush, foreBrush, alignToRight);
+      if (SelBack != null) { SelBack.Dispose(); SelFore.Dispose(); }
     }
 
     /// <summary>

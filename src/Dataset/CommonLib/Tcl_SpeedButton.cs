@@ -31,9 +31,12 @@ namespace Dataset.CommonLib {
             Controls.Add(_Button);
         }
 
-        ~Tcl_SpeedButton() {
-            if (_Button.Image != null) _Button.Image.Dispose();
-            _Button.Dispose();
+        protected override void Dispose(bool disposing) {
+            if (disposing) {
+                if (_Button.Image != null) _Button.Image.Dispose();
+                _Button.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         public Image ButtonImage { get { return _ButtonImage; } set { _ButtonImage = value; RenderButton(false); } }
@@ -101,7 +104,8 @@ namespace Dataset.CommonLib {
                     DarkPen = LightPen;
                     LightPen = T;
                 }
-                g.FillRectangle(new SolidBrush(BackColor), 0, 0, Width, Height);
+                using (SolidBrush B = new SolidBrush(BackColor))
+                    g.FillRectangle(B, 0, 0, Width, Height);
                 g.DrawLine(DarkPen, 0, 0, Width - 1, 0);
                 g.DrawLine(DarkPen, 0, 0, 0, Height - 1);
                 if (ButtonImage != null) {
@@ -119,6 +123,9 @@ namespace Dataset.CommonLib {
                 }
                 g.DrawLine(LightPen, Width - 1, 1, Width - 1, Height - 1);
                 g.DrawLine(LightPen, 1, Height - 1, Width - 1, Height - 1);
+                g.Dispose();
+                DarkPen.Dispose();
+                LightPen.Dispose();
             }
             this._Button.Refresh();
         }

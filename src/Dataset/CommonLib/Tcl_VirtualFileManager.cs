@@ -84,9 +84,10 @@ namespace Dataset.CommonLib
                 // extension.
                 staInfo.UseShellExecute = true;
 
-                System.Diagnostics.Process edit = new System.Diagnostics.Process();
-                edit.StartInfo = staInfo;
-                res = edit.Start();
+                using (System.Diagnostics.Process edit = new System.Diagnostics.Process()) {
+                    edit.StartInfo = staInfo;
+                    res = edit.Start();
+                }
             }
             catch (Exception e) {
                 LastError = e.Message;

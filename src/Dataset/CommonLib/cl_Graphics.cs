@@ -21,21 +21,22 @@ namespace Dataset.CommonLib {
             Bitmap res = null;
             Assembly assem = Assembly.GetExecutingAssembly();
             string fullResourceName = String.Format("{0}." + ResourceName, assem.GetName().Name);
-            using (Stream aStream = assem.GetManifestResourceStream(fullResourceName)) {
-                if (aStream != null)
-                    res = new Bitmap(aStream);
-            }
+            // The stream stays open for the bitmap's lifetime, as a Bitmap made from a stream needs.
+            Stream aStream = assem.GetManifestResourceStream(fullResourceName);
+            if (aStream != null)
+                res = new Bitmap(aStream);
             return res;
         }
 
         public static void DrawTransparentImage(Bitmap Src, Image Target, Rectangle DestRect) {
-            Graphics aTargetGraphic = Graphics.FromImage(Target);
-            ImageAttributes aAttrib = new ImageAttributes();
-            // The top-left pixel's colour becomes transparent everywhere in the image, so that
-            // pixel must be the background colour.
-            Color c = Src.GetPixel(0, 0);
-            aAttrib.SetColorKey(c, c);
-            aTargetGraphic.DrawImage(Src, DestRect, 0, 0, Src.Width, Src.Height, GraphicsUnit.Pixel, aAttrib);
+            using (Graphics aTargetGraphic = Graphics.FromImage(Target))
+            using (ImageAttributes aAttrib = new ImageAttributes()) {
+                // The top-left pixel's colour becomes transparent everywhere in the image, so that
+                // pixel must be the background colour.
+                Color c = Src.GetPixel(0, 0);
+                aAttrib.SetColorKey(c, c);
+                aTargetGraphic.DrawImage(Src, DestRect, 0, 0, Src.Width, Src.Height, GraphicsUnit.Pixel, aAttrib);
+            }
         }
     }
 

@@ -863,9 +863,9 @@ namespace Dataset.CommonLib
     public bool LoginAsAdmin()
     {
       bool r = false;
-      Tcl_UserItem u = Users.Find(cl_SecurityUtils.cl_SYSTEM_USER);
+      Tcl_UserItem u = Users.Find(cl_SecurityUtils.cl_ADMIN_USER);
       if (u != null)
-        if (u.isSystemUser())
+        if (u.isAdministrator())
 				{
 					u.MustChangePassword = false;
 					r = Login(u.UserName, u.Password);

@@ -50,10 +50,10 @@ namespace Dataset.CommonLib
         public static string ApplicationName
         {
             get {
+                // A title set here replaces the assembly name.
+                if (!string.IsNullOrEmpty(_ApplicationTitle)) return _ApplicationTitle;
                 return System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
             }
-            // The setter stores into _ApplicationTitle and does not change what the getter
-            // returns, which is always the assembly name.
             set {
                 _ApplicationTitle = value;
             }
@@ -440,12 +440,11 @@ namespace Dataset.CommonLib
 
         public static int GetUniqueID() {
             int R=0;
-            // TotalMilliseconds since midnight is at most 86,400,000. Multiplied by 1e8, the
-            // product is far beyond the int range before the cast, so the result does not grow
-            // steadily with time.
+            // TotalMilliseconds since midnight is at most 86,400,000, so times 10 it still fits
+            // an int and grows steadily with time.
             double N = System.DateTime.Now.Subtract(System.DateTime.Today).TotalMilliseconds;
             // The trailing digit is the weekday, 0 to 6.
-            R = (int)(N * 100000000) * 10 + cl_Utils.ToInt( DateTime.Today.DayOfWeek);
+            R = (int)N * 10 + cl_Utils.ToInt( DateTime.Today.DayOfWeek);
             return R;
         }
 

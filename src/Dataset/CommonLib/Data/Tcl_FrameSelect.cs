@@ -199,7 +199,8 @@ namespace Dataset.CommonLib.Data
         Rectangle R = TargetControl.Bounds;
 
         //-- Incornicia la parte riservata al pulsante di selezione rosso.
-        e.Graphics.DrawRectangle(new Pen( Color.Red), R.Width - 20, 0, 20, R.Height);
+        using (Pen P = new Pen( Color.Red))
+          e.Graphics.DrawRectangle(P, R.Width - 20, 0, 20, R.Height);
       }
     }
 

@@ -112,7 +112,10 @@ namespace Dataset.CommonLib.Data
                     ((e.KeyCode >= Keys.NumPad0) && (e.KeyCode <= Keys.NumPad9)) ||
                     ((e.KeyCode >= Keys.D0) && (e.KeyCode <= Keys.D9)))
                 {
-                    string Str = (char)e.KeyValue + "";
+                    int Key = e.KeyValue;
+                    // A keypad digit's key code is not its character: it becomes the digit.
+                    if ((e.KeyCode >= Keys.NumPad0) && (e.KeyCode <= Keys.NumPad9)) Key -= Keys.NumPad0 - Keys.D0;
+                    string Str = (char)Key + "";
                     if (Controller is TextBox)
                     {
                         TextBox T = Controller as TextBox;

@@ -17,13 +17,15 @@ namespace Dataset.CommonLib.Data.Firebird
 		#region Grid Drawing Routines
 		private void evDrawDataCell(Tcl_GridColumn C, Graphics g, Rectangle bounds, System.Windows.Forms.CurrencyManager source, int rowNum, Brush backBrush, Brush foreBrush, bool alignToRight)
 		{
+			Brush SelBack = null, SelFore = null;
 			if( C.IsFocused(rowNum) )
 			{
-				backBrush = new SolidBrush(grLista.SelectionBackColor);
-				foreBrush = new SolidBrush(grLista.SelectionForeColor);
+				backBrush = SelBack = new SolidBrush(grLista.SelectionBackColor);
+				foreBrush = SelFore = new SolidBrush(grLista.SelectionForeColor);
 			}
 
 			C.DefaultDrawCell(g, bounds, source, rowNum, backBrush, foreBrush, alignToRight);
+			if (SelBack != null) { SelBack.Dispose(); SelFore.Dispose(); }
 		}
 		#endregion
 

@@ -190,7 +190,9 @@ public class Tcl_IBUtilsDM: Tcl_DBUtilsDM
 	  try
 	  {
 	    // Any read failure, such as a missing or unreadable cache file, falls through to a live
-	    // query.
+	    // query; so does a file past CacheExpiration while the server is available.
+	    if (DataBaseavailable && DateTime.Now.Subtract(new FileInfo(FileName).CreationTime) > CacheExpiration)
+	      throw new Tcl_Exception("Cache expired.");
 	    Result.ReadXml(FileName);
 	  }
 	  catch
@@ -610,14 +612,15 @@ public class Tcl_IBUtilsDM: Tcl_DBUtilsDM
       {
         using (FbTransaction Tran = NewTransaction(Conn))
         {
-    	    FbCommand C = new FbCommand("SELECT FILE_DATA FROM " + TableName + " WHERE ID = " + vFile.ID.ToString(), Tran.Connection, Tran);
+    	    using (FbCommand C = new FbCommand("SELECT FILE_DATA FROM " + TableName + " WHERE ID = " + vFile.ID.ToString(), Tran.Connection, Tran))
     	    // SequentialAccess lets the blob be read in chunks with GetBytes instead of loading it
     	    // all at once.
-    	    FbDataReader DR = C.ExecuteReader(CommandBehavior.SequentialAccess);
+    	    using (FbDataReader DR = C.ExecuteReader(CommandBehavior.SequentialAccess))
+    	    {
 
     	    if (DR.Read())
     	    {
-    	      BinaryWriter Writer = new BinaryWriter(MS);
+    	      BinaryWriter Writer = new BinaryWriter(MS, System.Text.Encoding.UTF8, true);
     	      try {
             const int BufferSize = 1024;
             long startIndex = 0;
@@ -639,13 +642,14 @@ public class Tcl_IBUtilsDM: Tcl_DBUtilsDM
               Writer.Flush();
             }
     	      } finally {
-      	    // Closing the writer also closes MS, so the caller cannot use the stream afterwards.
+      	    // The writer leaves MS open, so the caller can read it afterwards.
       	    Writer.Close();
     	      }
           } else {
             // No row for this ID returns false without raising.
             Result = false;
           }
+    	    }
         }
       }
 	  }

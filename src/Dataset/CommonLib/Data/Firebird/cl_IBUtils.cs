@@ -34,7 +34,7 @@ namespace Dataset.CommonLib.Data.Firebird
             string H = Value.Hour.ToString().PadLeft(2, '0');
             string Mi = Value.Minute.ToString().PadLeft(2, '0');
             string S = Value.Second.ToString().PadLeft(2, '0');
-            string Z = Value.Millisecond.ToString().PadLeft(4, '0');
+            string Z = Value.Millisecond.ToString().PadLeft(3, '0');
             string DateTimeStr = M + "/" + D + "/" + Y + " " + H + ":" + Mi + ":" + S + "." + Z;
             return DateTimeStr;
         }
