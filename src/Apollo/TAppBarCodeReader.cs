@@ -1029,7 +1029,7 @@ namespace Apollo
                                             // or else the proposed one, times the package size.
                                             if (!Program.MainDM.OrderPreview)
                                             {
-                                                TAppBarCodeReader.Qta Q;
+                                                Qta Q;
                                                 if (!QOrdList.ContainsKey(BarCode))
                                                 {
                                                     Q = new Qta();

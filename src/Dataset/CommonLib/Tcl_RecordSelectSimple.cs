@@ -84,7 +84,7 @@ namespace Dataset.CommonLib
     {
       if (sender == grLista)
       {
-        if ((Keys) e.KeyCode == Keys.Enter)
+        if (e.KeyCode == Keys.Enter)
           DialogResult = DialogResult.OK;
       }
     }

@@ -197,7 +197,7 @@ namespace Dataset.CommonLib
     /// </summary>
     private void evKeyDown(object sender, KeyEventArgs e) {
       if (sender == lwListaFiles) {
-        if ((Keys) e.KeyCode == Keys.Return) {
+        if (e.KeyCode == Keys.Return) {
           if (CurrentFile != null)
             OpenCurrentFile();
           else

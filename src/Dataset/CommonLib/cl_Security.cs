@@ -326,7 +326,7 @@ namespace Dataset.CommonLib
 
     public Tcl_UserItem this[int Index]
     {
-      get { return (Tcl_UserItem)_List[(int)Index]; }
+      get { return (Tcl_UserItem)_List[Index]; }
     }
 
     public void Add(Tcl_UserItem User)
@@ -430,7 +430,7 @@ namespace Dataset.CommonLib
 
     public Tcl_UserGroupItem this[int Index]
     {
-      get { return (Tcl_UserGroupItem)_List[(int)Index]; }
+      get { return (Tcl_UserGroupItem)_List[Index]; }
     }
 
     public void Add(Tcl_UserGroupItem Group)
@@ -506,7 +506,7 @@ namespace Dataset.CommonLib
 
     public Tcl_UserMembershipItem this[int Index]
     {
-      get { return (Tcl_UserMembershipItem)_List[(int)Index]; }
+      get { return (Tcl_UserMembershipItem)_List[Index]; }
     }
 
   }
@@ -585,7 +585,7 @@ namespace Dataset.CommonLib
 
     public Tcl_ACLItem this[int Index]
     {
-      get { return (Tcl_ACLItem)_List[(int)Index]; }
+      get { return (Tcl_ACLItem)_List[Index]; }
     }
 
     public int Count() { return _List.Count; }

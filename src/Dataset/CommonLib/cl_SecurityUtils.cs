@@ -40,7 +40,7 @@ namespace Dataset.CommonLib
     public static string GetControlPath(Control aControl)
     {
       string sOut = "";
-      Control vCtrl = (Control)aControl;
+      Control vCtrl = aControl;
       do
       {
         if (vCtrl is Tcl_Window)

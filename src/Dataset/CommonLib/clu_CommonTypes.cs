@@ -405,7 +405,7 @@ namespace Dataset.CommonLib
             {
                 string strMyHostName = System.Net.Dns.GetHostName();
                 System.Net.IPHostEntry iphe = System.Net.Dns.GetHostEntry(strMyHostName);
-                string IPAddr = ((System.Net.IPHostEntry)(iphe)).AddressList[0].ToString();
+                string IPAddr = iphe.AddressList[0].ToString();
                 
                 T = IPAddr != (System.Net.IPAddress.Parse("127.0.0.1")).ToString();
             }
@@ -762,7 +762,7 @@ namespace Dataset.CommonLib
         {
 
             this.InitializeComponent();
-            ((Control)fDetails).Text = "";
+            fDetails.Text = "";
         }
 
         public void evOnProgress(Tcl_ProgressInterface ProgressInt, long Current, long Total)
@@ -785,9 +785,9 @@ namespace Dataset.CommonLib
                 St = " ( " + Perc.ToString() + " % Completato ) ";
             }
 
-            ((Control)fDescription).Text = ProgressInt.Description + St;
+            fDescription.Text = ProgressInt.Description + St;
 
-            ((Control)fDetails).Text = ProgressInt.Details;
+            fDetails.Text = ProgressInt.Details;
 
             // Progress Bar..
             Progress_Bar.Maximum = (int)Total;

@@ -207,15 +207,15 @@ namespace Dataset.CommonLib.Data
     private void evKeyDown(object sender, KeyEventArgs e) {
 
       if (sender == TargetControl) {
-        if ((Keys) e.KeyCode == Keys.Enter) {
+        if (e.KeyCode == Keys.Enter) {
           Select();
           e.Handled = true;
         }
 
         // Backspace, Space or Cancel clears the key, as the box cannot be typed into.
-        if ((Keys) e.KeyCode == Keys.Back || 
-            (Keys) e.KeyCode == Keys.Space ||
-            (Keys)e.KeyCode == Keys.Cancel)
+        if (e.KeyCode == Keys.Back || 
+            e.KeyCode == Keys.Space ||
+            e.KeyCode == Keys.Cancel)
         {
           Tcl_Window Wnd = ParentWindow;
           if (Wnd != null)
