@@ -14,15 +14,15 @@ namespace Apollo
         private TSelectNomi lstListaClienti;
         private Tcl_IBFrameSelect fsCliente;
         private MainMenu MainMenu;
-        private MenuItem menuItem1;
-        private MenuItem menuItem2;
+        private MenuItem mnuChiudi;
+        private MenuItem mnuMenu;
         private PictureBox imgPicture;
         private TextBox fCliente;
         private Label label1;
         private Panel panel1;
-        private MenuItem menuItem3;
-        private MenuItem menuItem4;
-        private MenuItem menuItem5;
+        private MenuItem mnuCartellaVirtuale;
+        private MenuItem mnuAcquisisciFoto;
+        private MenuItem mnuSeparator1;
         private System.ComponentModel.IContainer components = null;
 
         public TAcquireImage()
@@ -34,7 +34,7 @@ namespace Apollo
             fsCliente.LookUpSQL = "SELECT RAGSOC FROM NOMI WHERE CODICE = '@Key'"; 
         }
 
-        private void menuItem1_Click(object sender, EventArgs e)
+        private void mnuChiudi_Click(object sender, EventArgs e)
         {
             this.Close();
         }
@@ -100,16 +100,16 @@ namespace Apollo
         public override void UpdateActions()
         {
             base.UpdateActions();
-            menuItem3.Enabled = !cl_Utils.IsNullOrEmptyString(fsCliente.KeyValue);
-            menuItem4.Enabled = !cl_Utils.IsNullOrEmptyString(fsCliente.KeyValue);            
+            mnuCartellaVirtuale.Enabled = !cl_Utils.IsNullOrEmptyString(fsCliente.KeyValue);
+            mnuAcquisisciFoto.Enabled = !cl_Utils.IsNullOrEmptyString(fsCliente.KeyValue);            
         }
 
-        private void menuItem3_Click(object sender, EventArgs e)
+        private void mnuCartellaVirtuale_Click(object sender, EventArgs e)
         {
             using(Tcl_VirtualFolder F = new Tcl_VirtualFolder(fCliente.Text,"TGestClienti",cl_Utils.ToString(fsCliente.KeyValue))) F.ShowDialog();
         }
 
-        private void menuItem4_Click(object sender, EventArgs e)
+        private void mnuAcquisisciFoto_Click(object sender, EventArgs e)
         {
             acquisisciFoto();
         }
@@ -127,11 +127,11 @@ namespace Apollo
         private void InitializeComponent()
         {
             this.MainMenu = new System.Windows.Forms.MainMenu();
-            this.menuItem2 = new System.Windows.Forms.MenuItem();
-            this.menuItem3 = new System.Windows.Forms.MenuItem();
-            this.menuItem4 = new System.Windows.Forms.MenuItem();
-            this.menuItem5 = new System.Windows.Forms.MenuItem();
-            this.menuItem1 = new System.Windows.Forms.MenuItem();
+            this.mnuMenu = new System.Windows.Forms.MenuItem();
+            this.mnuCartellaVirtuale = new System.Windows.Forms.MenuItem();
+            this.mnuAcquisisciFoto = new System.Windows.Forms.MenuItem();
+            this.mnuSeparator1 = new System.Windows.Forms.MenuItem();
+            this.mnuChiudi = new System.Windows.Forms.MenuItem();
             this.imgPicture = new System.Windows.Forms.PictureBox();
             this.fCliente = new System.Windows.Forms.TextBox();
             this.label1 = new System.Windows.Forms.Label();
@@ -141,34 +141,34 @@ namespace Apollo
             // 
             // MainMenu
             // 
-            this.MainMenu.MenuItems.Add(this.menuItem2);
+            this.MainMenu.MenuItems.Add(this.mnuMenu);
             // 
-            // menuItem2
+            // mnuMenu
             // 
-            this.menuItem2.MenuItems.Add(this.menuItem3);
-            this.menuItem2.MenuItems.Add(this.menuItem4);
-            this.menuItem2.MenuItems.Add(this.menuItem5);
-            this.menuItem2.MenuItems.Add(this.menuItem1);
-            this.menuItem2.Text = "Menu";
+            this.mnuMenu.MenuItems.Add(this.mnuCartellaVirtuale);
+            this.mnuMenu.MenuItems.Add(this.mnuAcquisisciFoto);
+            this.mnuMenu.MenuItems.Add(this.mnuSeparator1);
+            this.mnuMenu.MenuItems.Add(this.mnuChiudi);
+            this.mnuMenu.Text = "Menu";
             // 
-            // menuItem3
+            // mnuCartellaVirtuale
             // 
-            this.menuItem3.Text = "Cartella Virtuale";
-            this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+            this.mnuCartellaVirtuale.Text = "Cartella Virtuale";
+            this.mnuCartellaVirtuale.Click += new System.EventHandler(this.mnuCartellaVirtuale_Click);
             // 
-            // menuItem4
+            // mnuAcquisisciFoto
             // 
-            this.menuItem4.Text = "Acquisisci Foto";
-            this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
+            this.mnuAcquisisciFoto.Text = "Acquisisci Foto";
+            this.mnuAcquisisciFoto.Click += new System.EventHandler(this.mnuAcquisisciFoto_Click);
             // 
-            // menuItem5
+            // mnuSeparator1
             // 
-            this.menuItem5.Text = "-";
+            this.mnuSeparator1.Text = "-";
             // 
-            // menuItem1
+            // mnuChiudi
             // 
-            this.menuItem1.Text = "Chiudi";
-            this.menuItem1.Click += new System.EventHandler(this.menuItem1_Click);
+            this.mnuChiudi.Text = "Chiudi";
+            this.mnuChiudi.Click += new System.EventHandler(this.mnuChiudi_Click);
             // 
             // imgPicture
             // 

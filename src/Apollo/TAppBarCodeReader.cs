@@ -402,7 +402,7 @@ namespace Apollo
                     if (ExistColors)
                     {
                         SAC.Cod_Art = CodArt;
-                        SAC.ExeuteQueryOnSelect = true;
+                        SAC.ExecuteQueryOnSelect = true;
                         if (Program.MainDM.BCodeMapColore && cl_Utils.IsNullOrEmptyString(Colore))
                         {
                             Colore = cl_Utils.ToString(SAC.Select()); Partita = "";
@@ -415,7 +415,7 @@ namespace Apollo
                     {
                         SAP.Cod_Art = CodArt;
                         SAP.Colore = Colore;
-                        SAP.ExeuteQueryOnSelect = true;
+                        SAP.ExecuteQueryOnSelect = true;
                         if (Program.MainDM.BCodeMapPartita && cl_Utils.IsNullOrEmptyString(Partita)) Partita = cl_Utils.ToString(SAP.Select());
                         if (!Program.MainDM.BCodeMapPartita || !cl_Utils.IsNullOrEmptyString(Partita)) 
                         {

@@ -48,9 +48,9 @@ namespace Apollo
             // Tab order is set before the selectors are built on fColore and fPartita.
             this.SetTabOrder(Tcl_TabOrderScheme.DownFirst, true);
             this.lstSelectColore = new TSelectArtColore();
-            this.lstSelectColore.ExeuteQueryOnSelect = true;
+            this.lstSelectColore.ExecuteQueryOnSelect = true;
             this.lstSelectPartite = new TSelectArtPartite();
-            this.lstSelectPartite.ExeuteQueryOnSelect = true;
+            this.lstSelectPartite.ExecuteQueryOnSelect = true;
             this.lColore.Text = AppConst.APPLABEL_COLORE;
             this.panelColore.Visible = AppModules.COLORI;
             this.fsColore = new Tcl_IBFrameSelect(this.fColore, this.lstSelectColore);

@@ -38,10 +38,10 @@ namespace Apollo {
 		/// </summary>
 		/// <remarks>Safe workaround for missing period-key on some terminals' hardware-keyboards.</remarks>
 		protected void SetInputPoundAsDecimal(TextBox control) {
-			control.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.evPoundAsDecumal);
+			control.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.evPoundAsDecimal);
 		}
 
-		private void evPoundAsDecumal(object sender, System.Windows.Forms.KeyPressEventArgs e) {
+		private void evPoundAsDecimal(object sender, System.Windows.Forms.KeyPressEventArgs e) {
 			if( sender is TextBox ) {
 				TextBox control = (TextBox)sender;
 				if( e.KeyChar == '#' ) {

@@ -74,7 +74,7 @@ namespace Apollo
             if (String.IsNullOrEmpty(CodNome))
             {
                 SelectNomi = new TSelectNomi(AppUtils.GetTipoNome(TipoNome));
-                SelectNomi.ExeuteQueryOnSelect = true;
+                SelectNomi.ExecuteQueryOnSelect = true;
                 CodNome = cl_Utils.ToString(SelectNomi.Select());
             }
             return CodNome;
@@ -87,7 +87,7 @@ namespace Apollo
             if (String.IsNullOrEmpty(Causale))
             {
                 SelectCausali = new TSelectCausali(AppUtils.GetTipoCausale(TipoDoc));
-                SelectCausali.ExeuteQueryOnSelect = true;
+                SelectCausali.ExecuteQueryOnSelect = true;
                 Causale = cl_Utils.ToString(SelectCausali.Select());
             }
             if (String.IsNullOrEmpty(Causale)) return false;
@@ -122,7 +122,7 @@ namespace Apollo
                         {
                             SelectDestinazioni = new TSelectDestinazioni();
                             SelectDestinazioni.CodNome = CodNome;
-                            SelectDestinazioni.ExeuteQueryOnSelect = true;
+                            SelectDestinazioni.ExecuteQueryOnSelect = true;
                             IDDestinazione = cl_Utils.ToInt(SelectDestinazioni.Select());
                         }
 
@@ -130,7 +130,7 @@ namespace Apollo
                         {
                             SelectCommesse = new TSelectCommesse();
                             SelectCommesse.CodNome = CodNome;
-                            SelectCommesse.ExeuteQueryOnSelect = true;
+                            SelectCommesse.ExecuteQueryOnSelect = true;
                             CodCommessa = cl_Utils.ToString(SelectCommesse.Select());
                             if (String.IsNullOrEmpty(CodCommessa)) return false;
                         }

@@ -13,7 +13,7 @@ namespace Dataset.CommonLib
 		/// <summary>
 		/// Holds the cursor that was current before load so evClosed can put it back.
 		/// </summary>
-		private System.Windows.Forms.Cursor xCursor = System.Windows.Forms.Cursor.Current;
+		private System.Windows.Forms.Cursor SavedCursor = System.Windows.Forms.Cursor.Current;
 		public static Tcl_SystemLog SystemLog = null;
 		protected bool cl_SkipSaveGrids = false;
 
@@ -41,7 +41,7 @@ namespace Dataset.CommonLib
 		{
 			// The cursor is captured on load rather than at construction so the one restored on
 			// close is the one active when the window appeared.
-			this.xCursor = System.Windows.Forms.Cursor.Current;
+			this.SavedCursor = System.Windows.Forms.Cursor.Current;
 			System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 
 			// Derived windows set cl_SkipSaveGrids before this runs, so a handler registered later
@@ -57,7 +57,7 @@ namespace Dataset.CommonLib
 			if (!cl_SkipSaveGrids)
 				cl_SecurityUtils.WindowManager.SaveDBGrids(this);
 
-			System.Windows.Forms.Cursor.Current = xCursor;
+			System.Windows.Forms.Cursor.Current = SavedCursor;
 		}
 
 		#region Tab Order function

@@ -175,14 +175,14 @@ namespace Dataset.CommonLib.Data
         {
             get
             {
-                Tcl_Window TemparentWindow = null;
+                Tcl_Window TempParentWindow = null;
                 Control c = Grid;
                 while (c.Parent != null)
                 {
-                    if (c.Parent is Tcl_Window) TemparentWindow = (Tcl_Window)c.Parent;
+                    if (c.Parent is Tcl_Window) TempParentWindow = (Tcl_Window)c.Parent;
                     c = c.Parent;
                 }
-                return TemparentWindow;
+                return TempParentWindow;
             }
         }        
     }

@@ -48,7 +48,7 @@ namespace Dataset.CommonLib.Data.Firebird
 		protected string SQLOrderBy = "";
 		protected string SelectFieldName = "ID";
 		private List<Tcl_SearchFilterItem> _Filters = new List<Tcl_SearchFilterItem>();
-		public bool ExeuteQueryOnSelect = false;
+		public bool ExecuteQueryOnSelect = false;
 		private System.ComponentModel.IContainer components = null;
 		#endregion
 
@@ -106,7 +106,7 @@ namespace Dataset.CommonLib.Data.Firebird
 			object Result = null;
 			try
 			{
-				if( this.ExeuteQueryOnSelect )
+				if( this.ExecuteQueryOnSelect )
 				{
 					cl_Utils.SetCursor();
 					try

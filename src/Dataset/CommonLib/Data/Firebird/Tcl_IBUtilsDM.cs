@@ -339,7 +339,7 @@ public class Tcl_IBUtilsDM: Tcl_DBUtilsDM
 	  return true;
 	}
 	// --------------------------------------------------------------
-	private Tcl_ACL_EntryStatus xToEntryStatus(string Status)
+	private Tcl_ACL_EntryStatus StrToEntryStatus(string Status)
 	{
 	  // "S" maps to enabled, "N" to disabled, and any other value, NULL included, stays
 	  // unassigned.
@@ -374,11 +374,11 @@ public class Tcl_IBUtilsDM: Tcl_DBUtilsDM
 	      if (R["TIPO_ACL"].ToString() == "G") ACL_Type = Tcl_ACL_Type.atGroup;
 	      if (R["TIPO_TARGET"].ToString() == "C") TargetType = Tcl_ACL_TargetType.attControl;
 	      Tcl_ACLItem ACLI = ACLList.Add(ACL_Type, R["NOME_ACL"].ToString(), TargetType, R["NOME_TARGET"].ToString());
-	      ACLI[Tcl_ACL_EntryType.aclRead] = xToEntryStatus(R["ACL_READ"].ToString());
-	      ACLI[Tcl_ACL_EntryType.aclChange] = xToEntryStatus(R["ACL_CHANGE"].ToString());
-	      ACLI[Tcl_ACL_EntryType.aclCreate] = xToEntryStatus(R["ACL_CREATE"].ToString());
-	      ACLI[Tcl_ACL_EntryType.aclDelete] = xToEntryStatus(R["ACL_DELETE"].ToString());
-	      ACLI[Tcl_ACL_EntryType.aclPrint] = xToEntryStatus(R["ACL_PRINT"].ToString());
+	      ACLI[Tcl_ACL_EntryType.aclRead] = StrToEntryStatus(R["ACL_READ"].ToString());
+	      ACLI[Tcl_ACL_EntryType.aclChange] = StrToEntryStatus(R["ACL_CHANGE"].ToString());
+	      ACLI[Tcl_ACL_EntryType.aclCreate] = StrToEntryStatus(R["ACL_CREATE"].ToString());
+	      ACLI[Tcl_ACL_EntryType.aclDelete] = StrToEntryStatus(R["ACL_DELETE"].ToString());
+	      ACLI[Tcl_ACL_EntryType.aclPrint] = StrToEntryStatus(R["ACL_PRINT"].ToString());
 	    }
 	    if (CacheSecurity) CacheSaveQuery(DT, cl_DBUtilsDM.cl_DB_ACL_TABLE);
 	  } finally {
