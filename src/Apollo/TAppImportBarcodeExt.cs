@@ -485,12 +485,12 @@ namespace Apollo
                                     }
                                 }
 
-                                // One type-4 document per day per origin, destination and reason
+                                // One Mandato per day per origin, destination and reason
                                 // code. A 0 result means none exists yet, so one is inserted.
-                                int IDDoc = cl_IBUtils.ExecuteIBScalar_Int("SELECT ID FROM DOCUMENTI WHERE TIPO = 4 AND COD_NOME_O = " + cl_Utils.QuotedStr(fCodNomeO) + " AND COD_NOME_D = " + cl_Utils.QuotedStr(fCodNomeD) + " AND COD_CAUSALE = " + cl_Utils.QuotedStr(Program.MainDM.OptCausaleBarcodeImport) + " AND DATA = CURRENT_DATE", tr);
+                                int IDDoc = cl_IBUtils.ExecuteIBScalar_Int("SELECT ID FROM DOCUMENTI WHERE TIPO = " + ((int)TTipoDoc.Mandato).ToString() + " AND COD_NOME_O = " + cl_Utils.QuotedStr(fCodNomeO) + " AND COD_NOME_D = " + cl_Utils.QuotedStr(fCodNomeD) + " AND COD_CAUSALE = " + cl_Utils.QuotedStr(Program.MainDM.OptCausaleBarcodeImport) + " AND DATA = CURRENT_DATE", tr);
                                 if (IDDoc == 0)
                                 {
-                                    IDDoc = cl_IBUtils.ExecuteIBScalar_Int("SELECT ID FROM INSERT_DOC(4,CURRENT_DATE," + cl_Utils.QuotedStr(Program.MainDM.OptCausaleBarcodeImport) + "," + cl_Utils.QuotedStr(fCodNomeO) + "," + cl_Utils.QuotedStr(fCodNomeD) + ")", tr);
+                                    IDDoc = cl_IBUtils.ExecuteIBScalar_Int("SELECT ID FROM INSERT_DOC(" + ((int)TTipoDoc.Mandato).ToString() + ",CURRENT_DATE," + cl_Utils.QuotedStr(Program.MainDM.OptCausaleBarcodeImport) + "," + cl_Utils.QuotedStr(fCodNomeO) + "," + cl_Utils.QuotedStr(fCodNomeD) + ")", tr);
                                 }
 
                                 // The article line is inserted with quantity 0. The actual

@@ -109,8 +109,7 @@ namespace Dataset.CommonLib.Data.Firebird
         /// </summary>
         public static long GenID(string GeneratorName, FbTransaction Tran)
         {
-            long L = ExecuteIBScalar_Int64("SELECT GEN_ID(" + GeneratorName + ",1) FROM RDB$DATABASE", Tran);
-            return L;
+            return ExecuteIBScalar_Int64("SELECT GEN_ID(" + GeneratorName + ",1) FROM RDB$DATABASE", Tran);
         }
     }
 }
