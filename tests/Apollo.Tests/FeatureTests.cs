@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Apollo.Tests
 {
-    public class JobsTests
+    public class FeatureTests
     {
         private static void Key(Form W, string Field, string Text)
         {
