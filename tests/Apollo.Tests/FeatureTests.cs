@@ -141,6 +141,11 @@ namespace Apollo.Tests
         public void OffLineStartUsesTheCacheAndRefusesDatabaseScreens()
         {
             Demo.StartDemo("CacheSecurity", "true");
+            // the administrator the first start added, and a password changed at login, are what the next start loads
+            Assert.True(Demo.Start("demo", "demo"));
+            Demo.Answer(Demo.OK, LoginTests.NewPassword("nuova1"));
+            Assert.True(Demo.Start("administrator", "admin"));
+            Assert.True(Demo.Start("administrator", "nuova1"));
             // an expired cache is read again from the server
             Demo.Scalar("UPDATE SYSTEM_USERS SET NOME_COMPLETO = 'Nuovo Nome' WHERE USERNAME = 'demo'");
             Program.MainDM.CacheExpiration = TimeSpan.Zero;

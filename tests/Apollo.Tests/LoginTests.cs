@@ -6,7 +6,7 @@ namespace Apollo.Tests
 {
     public class LoginTests
     {
-        private static System.Action<Form> NewPassword(string Password)
+        internal static System.Action<Form> NewPassword(string Password)
         {
             return F =>
             {

@@ -430,6 +430,8 @@ public class Tcl_IBUtilsDM: Tcl_DBUtilsDM
           Tran.Commit();
         }
       }
+	  // The cached users no longer match the server: the next load reads the server, as for an expired file.
+	  File.Delete(cl_Utils.PathTerminate(CachePath) + cl_DBUtilsDM.cl_DB_USERS_TABLE + ".XML");
 	  return true;
 	}
 	// --------------------------------------------------------------
