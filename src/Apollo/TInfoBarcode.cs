@@ -86,6 +86,7 @@ namespace Apollo
 			}
 
 			ListaGiacenze.AddController(fBarcode);
+			grGiacenze.DataSource = new DataTable();
 			//Parto dalla prima casella
 			fBarcode.Focus();
 		}
@@ -166,7 +167,7 @@ namespace Apollo
 										fDescrizione.Text = "";
 										fNConf.Text = "";
 										fQResidua.Text = "";
-										grGiacenze.DataSource = null;
+										grGiacenze.DataSource = new DataTable();
 										panelScatola.Visible = false;
 										pRiservato.Visible = false;
 									}

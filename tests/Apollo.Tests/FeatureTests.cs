@@ -31,6 +31,10 @@ namespace Apollo.Tests
             using (TInfoBarcode W = new TInfoBarcode())
             {
                 W.Show();
+                // a tap on the empty stock grid and a digit typed there go back to the field
+                DataGrid G = Demo.Field<DataGrid>(W, "grGiacenze");
+                G.Focus();
+                Demo.Call(G, "OnKeyDown", new KeyEventArgs(Keys.D8));
                 Key(W, "fBarcode", "SC000002");
                 Assert.Equal("ART001", Label(W, "fCodArt"));
                 // the article is drawn on screen too: a label whose line is too tall stays blank
@@ -46,11 +50,13 @@ namespace Apollo.Tests
                 }
                 Assert.Equal("10.00", Label(W, "fQResidua"));
                 Assert.Equal(System.Drawing.Color.Red, Demo.Field<Panel>(W, "pRiservato").BackColor);
-                DataTable Stock = (DataTable)Demo.Field<DataGrid>(W, "grGiacenze").DataSource;
+                DataTable Stock = (DataTable)G.DataSource;
                 Assert.Equal(80.0, Stock.Rows[0]["GIACENZA"]);
                 Key(W, "fBarcode", "NONESISTE");
                 Assert.Equal("Articolo non trovato", Label(W, "fCodArt"));
-                Assert.Null(Demo.Field<DataGrid>(W, "grGiacenze").DataSource);
+                Assert.Equal(0, ((DataTable)G.DataSource).Rows.Count);
+                G.Focus();
+                Demo.Field<TextBox>(W, "fBarcode").Focus();
                 W.Close();
             }
         }

@@ -44,8 +44,10 @@ namespace Apollo.Tests
             Demo.StartDemo();
             using (TAppBarCodeReader R = Open())
             {
-                // an arrow key on the empty list beeps and leaves the grid to follow the scans
+                // an arrow key or a tap on the empty list leaves the grid to follow the scans
                 Key(R, Keys.Up);
+                Demo.Field<DataGrid>(R, "grArticoli").Focus();
+                Demo.Field<TextBox>(R, "fBarcode").Focus();
                 Scan(R, "8001");
                 Scan(R, "8002");
                 Scan(R, "3*8003");
@@ -141,6 +143,19 @@ namespace Apollo.Tests
             }
         }
 
+        /// <summary>A tap on a picker's list, then on its search field.</summary>
+        private static void Tap(Form F)
+        {
+            Demo.Field<DataGrid>(F, "grLista").Focus();
+            Demo.Field<TextBox>(F, "fCerca").Focus();
+        }
+
+        private static void Search(Form F, string Text)
+        {
+            Demo.Field<TextBox>(F, "fCerca").Text = Text;
+            Demo.Call(F, "RefineQuery");
+        }
+
         [Fact]
         public void AssociatesAnUnknownBarcode()
         {
@@ -149,9 +164,18 @@ namespace Apollo.Tests
             {
                 Scan(R, "9999");
                 Select(R, 0);
-                Demo.Answer(F => { Demo.Call(F, "RefineQuery"); Demo.Pick("CODICE", "ART001")(F); }, Demo.Pick("COLORE", "BLU"),
+                bool Refused = false;
+                Demo.Answer(F =>
+                {
+                    Tap(F); Search(F, "NESSUNO"); Tap(F);
+                    // OK on an empty list keeps the picker open
+                    F.DialogResult = DialogResult.OK;
+                    Refused = F.DialogResult == DialogResult.None;
+                    Search(F, "ART001"); Demo.Pick("CODICE", "ART001")(F);
+                }, Demo.Pick("COLORE", "BLU"),
                     F => { ((TAppBarcodeChangeQ)F).Quantita = 4; F.DialogResult = DialogResult.OK; });
                 Demo.Call(R, "MapBarcode");
+                Assert.True(Refused);
                 Assert.Equal("Maglia cotone", Rows(R).Rows[0]["DESCRIZIONE"]);
                 Rows(R).Clear();
                 R.Close();

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -21,6 +22,7 @@ namespace Dataset.CommonLib.Data
             Grid.TabStop = false;
             Grid.KeyDown += new KeyEventHandler(evGridKeyDown);
             Grid.CurrentCellChanged += new EventHandler(evGridCellChanged);
+            Grid.DataSourceChanged += new EventHandler(evGridDataSourceChanged);
         }
 
         //---------------------------------------------------------------------------------------------------------------
@@ -134,6 +136,12 @@ namespace Dataset.CommonLib.Data
             {
                 if (ParentWindow != null) ParentWindow.UpdateActions();
             }
+        }
+
+        // Mono's grid would otherwise edit the add-new row of an empty list.
+        private void evGridDataSourceChanged(object sender, EventArgs e)
+        {
+            if (Grid.DataSource is DataTable) ((DataTable)Grid.DataSource).DefaultView.AllowNew = false;
         }
 
         public bool SelectNextRow()

@@ -242,6 +242,7 @@ namespace Dataset.CommonLib.Data.Firebird
 			this.Lista = new Tcl_GridController(grLista);
 			this.Lista.onDrawDataCell += new Tcl_GridColumnDrawEvent(evDrawDataCell);
 			this.Lista.AddController(fCerca);
+			this.grLista.DataSource = this.dbLista;
 			
 			this.mnuOK = new MenuItem();
 			this.mnuOK.Text = "OK";
@@ -281,7 +282,7 @@ namespace Dataset.CommonLib.Data.Firebird
 		#region Constructor/Destructor
 		private void evFormClosing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			if( this.DialogResult == DialogResult.OK && grLista.CurrentRowIndex < 0 )
+			if( this.DialogResult == DialogResult.OK && (grLista.CurrentRowIndex < 0 || dbLista.Rows.Count == 0) )
 			{
 				e.Cancel = true;
 				cl_CoreDLL.MessageBeep(0);
