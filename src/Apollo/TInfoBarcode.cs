@@ -272,7 +272,7 @@ namespace Apollo
 			// 
 			this.lBarcode.Location = new System.Drawing.Point(4, 6);
 			this.lBarcode.Name = "lBarcode";
-			this.lBarcode.Size = new System.Drawing.Size(80, 13);
+			this.lBarcode.Size = new System.Drawing.Size(80, 21);
 			this.lBarcode.Text = "Bar-Code";
 			// 
 			// grGiacenze
@@ -490,7 +490,7 @@ namespace Apollo
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-			this.ClientSize = new System.Drawing.Size(176, 180);
+			this.ClientSize = new System.Drawing.Size(240, 294);
 			this.Controls.Add(this.grGiacenze);
 			this.Controls.Add(this.panel2);
 			this.Controls.Add(this.panelReader);

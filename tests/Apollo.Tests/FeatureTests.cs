@@ -52,6 +52,11 @@ namespace Apollo.Tests
                 Assert.Equal(System.Drawing.Color.Red, Demo.Field<Panel>(W, "pRiservato").BackColor);
                 DataTable Stock = (DataTable)G.DataSource;
                 Assert.Equal(80.0, Stock.Rows[0]["GIACENZA"]);
+                // at the window's own size the stock row, the field and its label are in sight
+                Assert.True(G.GetCellBounds(0, 0).Bottom <= G.ClientSize.Height);
+                Assert.True(Demo.Field<Panel>(W, "panelReader").Top >= Demo.Field<Panel>(W, "panel2").Bottom);
+                Label Caption = Demo.Field<Label>(W, "lBarcode");
+                Assert.True(Caption.Height >= Caption.PreferredHeight);
                 Key(W, "fBarcode", "NONESISTE");
                 Assert.Equal("Articolo non trovato", Label(W, "fCodArt"));
                 Assert.Equal(0, ((DataTable)G.DataSource).Rows.Count);
